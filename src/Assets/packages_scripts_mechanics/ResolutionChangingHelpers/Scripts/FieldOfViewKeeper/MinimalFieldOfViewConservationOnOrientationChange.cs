@@ -1,0 +1,98 @@
+using UnityEngine;
+
+public class MinimalFieldOfViewConservationOnOrientationChange : MonoBehaviour_CustomBase {
+	
+	public Camera cameraToChange;
+	
+	public bool useForLargestDimension = false;
+	public bool useForShortestDimension = true;
+	
+	[Range(1f, 179f)]
+	public float minFovOnShortestDimension = 60f;
+	[Range(1f, 179f)]
+	public float minFovOnLargestDimension = 60f;
+	
+	protected int lastWidth = 1;
+	protected int lastHeight = 1;
+	
+	protected void OnEnable() 
+	{
+		UpdateEventDispatcher.AddUpdateDelegate(UpdateFOV);
+	}
+
+	protected void OnDisable() 
+	{
+		UpdateEventDispatcher.RemoveUpdateDelegate(UpdateFOV);
+	}
+	
+	protected void UpdateFOV()
+	{
+		if(Screen.width != lastWidth && Screen.height != lastHeight)
+		{
+			lastWidth = Screen.width;
+			lastHeight = Screen.height;
+			AdaptFovToNewDimensions();
+		}
+	}
+	
+	public void AdaptFovToNewDimensions()
+	{
+		if(cameraToChange != null)
+		{
+			// Paysage :
+			if(Screen.height < Screen.width)
+			{
+				float newFov = cameraToChange.fieldOfView;
+				
+				float targetGlobalFov = 1f;
+				
+				bool isFovziedModified = false;
+				
+				if(useForShortestDimension) 
+				{
+					targetGlobalFov = Mathf.Max(targetGlobalFov, minFovOnShortestDimension);
+					isFovziedModified = true;
+				}
+				
+				if(useForLargestDimension) 
+				{
+					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan(cameraToChange.aspect * Mathf.Tan(minFovOnLargestDimension * Mathf.Deg2Rad * 0.5f)));
+					isFovziedModified = true;
+				}
+				
+				if(isFovziedModified)
+				{
+					newFov = targetGlobalFov;
+					cameraToChange.fieldOfView = newFov;
+				}
+			}
+			// Portrait :
+			else
+			{
+				float newFov = cameraToChange.fieldOfView;
+				
+				float targetGlobalFov = 1f;
+				
+				bool isFovziedModified = false;
+				
+				if(useForShortestDimension) 
+				{
+					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan((cameraToChange.aspect > 0f ? 1f / cameraToChange.aspect : 1f) * Mathf.Tan(minFovOnShortestDimension * Mathf.Deg2Rad * 0.5f)));
+					isFovziedModified = true;
+				}
+				
+				if(useForLargestDimension) 
+				{
+					targetGlobalFov = Mathf.Max(targetGlobalFov, minFovOnLargestDimension);
+					isFovziedModified = true;
+				}
+				
+				if(isFovziedModified)
+				{
+					newFov = targetGlobalFov;
+					cameraToChange.fieldOfView = newFov;
+				}
+			}
+		}
+	}
+}

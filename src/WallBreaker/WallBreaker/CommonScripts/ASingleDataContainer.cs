@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class ASingleDataContainer<T> : MonoBehaviour_CustomBase
+{
+	public T data = default(T);
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IGlobalBrickGameElement
+{
+	bool CanDisappear();
+	bool HasDisappeared();
+}
