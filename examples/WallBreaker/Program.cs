@@ -1,0 +1,2 @@
+// placeholder: the example helper writes the real program
+public static class Program { public static void Main() { } }
