@@ -63,7 +63,7 @@ public class Bouncing : MonoBehaviour_CustomBase
                 float b = initialSpeed;
                 float c = initialPosition;
 
-                if (a != 0 && b != 0)
+                if (a != 0)
                 {
                     // calcul du sommet de la parabole : 
                     float calculatedBouncingPositionLimit =

@@ -27,7 +27,7 @@ public class UpdateEventDispatcher : MonoBehaviour_CustomBase
 		}
 	}
 	
-	protected void onDestroy ()
+	protected void OnDestroy ()
 	{
 		UpdateEvent = null;
 		FixedUpdateEvent = null;

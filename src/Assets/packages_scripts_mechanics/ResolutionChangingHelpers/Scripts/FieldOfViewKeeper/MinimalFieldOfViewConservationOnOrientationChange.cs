@@ -56,7 +56,7 @@ public class MinimalFieldOfViewConservationOnOrientationChange : MonoBehaviour_C
 				
 				if(useForLargestDimension) 
 				{
-					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan(cameraToChange.aspect * Mathf.Tan(minFovOnLargestDimension * Mathf.Deg2Rad * 0.5f)));
+					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan(Mathf.Tan(minFovOnLargestDimension * Mathf.Deg2Rad * 0.5f) / cameraToChange.aspect));
 					isFovziedModified = true;
 				}
 				
