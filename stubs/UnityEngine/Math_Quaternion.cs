@@ -139,7 +139,7 @@ namespace UnityEngine
             double r = deg % 360.0;
             if (r < 0) r += 360.0;
             float f = (float)r;
-            if (f >= 360f) f = 0f;
+            if (f >= 360f || f == 0f) f = 0f;
             return f;
         }
 

@@ -143,6 +143,7 @@ public class SmoothPathSegmented : SmoothPath
 		// sort elements list by the element offset
 		elements.Sort( ( x, y ) => { return x.GetPathPosition( ) < y.GetPathPosition( ) ? -1
 	                                                    : ( x.GetPathPosition( ) > y.GetPathPosition( ) ? 1 : 0 ) ; } ) ;
+		elements = new List<T>( elements ) ; elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
 
 		// constants
 		float					valueBase = 0.0f ;
@@ -175,6 +176,7 @@ public class SmoothPathSegmented : SmoothPath
 		// sort elements list by the element offset
 		elements.Sort( ( x, y ) => { return x.GetPathPosition( ) < y.GetPathPosition( ) ? -1
 	                                                    : ( x.GetPathPosition( ) > y.GetPathPosition( ) ? 1 : 0 ) ; } ) ;
+		elements = new List<T>( elements ) ; elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
 
 		// constants
 		float					valueBase = 0.0f ;
