@@ -181,7 +181,8 @@ public class PokerHandLogic {
 					} else {
 						validColorsForStraightFlush = validColorsForStraightFlush.Intersect((from card in cardsAvailableForHand where (card.value == indexedCardValues[cardValueIndex]) group card by card.color into colorGroup select colorGroup.First().color)).ToList();
 						if(validColorsForStraightFlush.Count <= 0) {
-							highestStraightFlushIndex = -1;
+							highestStraightFlushIndex = cardValueIndex;
+							validColorsForStraightFlush = (from card in cardsAvailableForHand where (card.value == indexedCardValues[cardValueIndex]) group card by card.color into colorGroup select colorGroup.First().color).ToList();
 						}
 					}
 
