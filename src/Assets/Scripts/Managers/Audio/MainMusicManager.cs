@@ -122,7 +122,6 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
     {
         if (!initialized)
         {
-            initialized = true;
             
 			currentMusic.audioSource.mute = !OptionsManager.manager.isMusicOn;
 			currentMusic.audioSource.loop = true;
@@ -134,6 +133,7 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 
             OptionsManager.onMusicStatusHasChanged += OnMusicStatusHasChanged;
 
+            initialized = true;
         }
     }
     

@@ -16,6 +16,7 @@ public class DynamicDiskWithBorderSpawn : PoolableObject {
 	public override void Activate()
 	{
 		base.Activate();
+		enabled = true;
 		animationStartTime = Time.time;
 		dynamicDiskWithBorderMesh.SetDiskSize(0f);
 	}
