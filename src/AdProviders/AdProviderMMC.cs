@@ -215,7 +215,6 @@ public class AdProviderMMC : IAdProvider
             
             base.Awake();
             
-            Init();
         }
         else 
         {
