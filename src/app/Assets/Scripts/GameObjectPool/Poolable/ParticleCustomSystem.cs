@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Custom emission shape for a particle system: coord1.constant1 is the scale of the shape.
-/// A particle system's shape follows its transform's scale, so the scale is applied to shapeTransform
-/// (this transform if left empty) every frame.
+/// A particle system's shape follows its transform's scale, so the scale is applied to this transform every frame.
 /// </summary>
 public class ParticleCustomSystem : MonoBehaviour_CustomBase
 {
@@ -14,15 +13,13 @@ public class ParticleCustomSystem : MonoBehaviour_CustomBase
 	}
 
 	public	Coordinate	coord1			=	new Coordinate();
-	public	Transform	shapeTransform;
 
 	protected	void	LateUpdate()
 	{
-		Transform	t	=	shapeTransform != null ? shapeTransform : _transform;
 		Vector3		shapeScale	=	Vector3.one * coord1.constant1;
-		if (t.localScale != shapeScale)
+		if (_transform.localScale != shapeScale)
 		{
-			t.localScale	=	shapeScale;
+			_transform.localScale	=	shapeScale;
 		}
 	}
 }
