@@ -470,6 +470,7 @@ public class WallBreaker_GameModeManager : MonoBehaviour_CustomBase, IBallAndBri
 
 	protected void CancelSpawnBall() {
 		spawnBallCalled = false;
+		ballsBunchToSpawn = 0;
 		StopCoroutine("SpawnBall_Coroutine");
 	}
 	
