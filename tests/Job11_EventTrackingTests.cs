@@ -7,35 +7,15 @@ using AdServer;
 using UnityEngine;
 using Xunit;
 
-public class Job11_EventTrackingTests : EngineTest
+public class Job11_EventTrackingTests : ServerTest
 {
 	const string LaunchKey = GameEventTracking.GameEventTracking_PLAYERPREFS_PREFIX + GameEventTracking.ApplicationLaunchCounter_PLAYERPREFS;
 	const string GamesKey = GameEventTracking.GameEventTracking_PLAYERPREFS_PREFIX + GameEventTracking.GameStartedCounter_PLAYERPREFS;
-	readonly StandInServer server = new StandInServer(0);
-	readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
-
-	public Job11_EventTrackingTests()
-	{
-		server.Start();
-		Environment.SetEnvironmentVariable("http_proxy", server.Url);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("http_proxy", oldProxy);
-		server.Dispose();
-	}
 
 	// Frames (with a short sleep each) until the tracking server holds count events.
 	IReadOnlyList<RecordedRequest> WaitForEvents(int count)
 	{
-		var watch = Stopwatch.StartNew();
-		while (server.TrackedEvents.Count < count && watch.Elapsed.TotalSeconds < 10)
-		{
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
+		RunUntil(() => server.TrackedEvents.Count >= count);
 		Thread.Sleep(100);
 		Assert.Equal(count, server.TrackedEvents.Count);
 		return server.TrackedEvents;

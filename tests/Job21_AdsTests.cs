@@ -7,39 +7,10 @@ using AdServer;
 using UnityEngine;
 using Xunit;
 
-public class Job21_AdsTests : EngineTest
+public class Job21_AdsTests : ServerTest
 {
 	const string CascadeKey = AdManager.AD_PROVIDER_CASCADE_PLAYERPREFS;
-	readonly StandInServer server = new StandInServer(0);
-	readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
 	int shown, failed, done;
-
-	public Job21_AdsTests()
-	{
-		server.Start();
-		Environment.SetEnvironmentVariable("http_proxy", server.Url);
-	}
-
-	public override void Dispose()
-	{
-		base.Dispose();
-		Environment.SetEnvironmentVariable("http_proxy", oldProxy);
-		server.Dispose();
-	}
-
-	// Frames until cond holds; a sleep per frame keeps game time near real time so the background requests finish before the ads' timeouts.
-	static bool RunUntil(Func<bool> cond, float maxSeconds = 10f)
-	{
-		var watch = Stopwatch.StartNew();
-		while (!cond())
-		{
-			if (watch.Elapsed.TotalSeconds > maxSeconds)
-				return false;
-			EngineHost.RunFrame();
-			Thread.Sleep(5);
-		}
-		return true;
-	}
 
 	static void RunFor(float gameSeconds)
 	{
