@@ -222,6 +222,11 @@ public class Job04_SmoothPathTests : EngineTest
 		strip.BuildPathMesh();
 		Assert.Equal(26, filter.sharedMesh.vertexCount);
 
+		// On a segmented path the closing pair keeps the path's end as its u: the offsets come back as given.
+		strip.smoothPath = Square();
+		strip.BuildPathMeshComplete();
+		Assert.Equal(strip.smoothPath.pathLength * 0.5f, filter.sharedMesh.uv[^1].x);
+
 		strip.smoothPath = null;
 		strip.BuildPathMesh();
 		strip.pathMeshFilter = null;

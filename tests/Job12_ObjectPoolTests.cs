@@ -148,8 +148,9 @@ public class Job12_ObjectPoolTests : EngineTest
 	{
 		GameObjectPoolManager pool = Pool(false, Config("Bullet", Poolable<PoolableObject>("Bullet"), 0));
 		GameObject target = new GameObject("Target");
-		target.transform.position = new Vector3(4f, 0f, 3f);
+		target.transform.position = new Vector3(5f, 0f, 3f);
 		GameObject shooter = Inactive("Shooter");
+		shooter.transform.position = new Vector3(2f, 0f, -1f);
 		ShootPeriodiclyTowardTarget s = shooter.AddComponent<ShootPeriodiclyTowardTarget>();
 		s.target = target.transform;
 		s.poolableBulletID = "Bullet";
@@ -159,7 +160,10 @@ public class Job12_ObjectPoolTests : EngineTest
 		EngineHost.RunFrames(12, 0.25f);
 		Assert.Equal(3, pool.GetNumberOfInstancesInSceneOf("Bullet"));
 		foreach (PoolableObject bullet in Object.FindObjectsOfType<PoolableObject>())
-			AssertNear(new Vector3(0.8f, 0f, 0.6f), bullet.transform.forward);
+		{
+			AssertNear(new Vector3(2f, 0f, -1f), bullet.transform.position);
+			AssertNear(new Vector3(0.6f, 0f, 0.8f), bullet.transform.forward);
+		}
 		AssertNoErrors();
 
 		GameObject lost = Inactive("Lost");

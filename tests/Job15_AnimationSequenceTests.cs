@@ -83,6 +83,14 @@ public class Job15_AnimationSequenceTests : EngineTest
 		Assert.Equal(0, Logged("after"));
 		EngineHost.RunFrames(3, Dt);
 		Assert.Equal(1, Logged("after"));
+		Assert.Equal(1, Logged("early"));
+		Assert.Equal(1, Logged("added"));
+
+		// Each child ends once; Start() starts them all again.
+		concurrent.Start();
+		Assert.Equal(0f, concurrent.AnimationUpdate(Dt));
+		Assert.Equal(0f, concurrent.AnimationUpdate(Dt));
+		Assert.Equal(2, Logged("early"));
 	}
 
 	[Fact]

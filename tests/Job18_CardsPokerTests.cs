@@ -20,6 +20,7 @@ public class Job18_CardsPokerTests : EngineTest
 	[InlineData("9d 8d 7d 6d 5d Kc 2h", PokerHandLogic.HandValueType.STRAIGHT_FLUSH, "9d 8d 7d 6d 5d")]
 	[InlineData("Ac 2c 3c 4c 5c 9d Kh", PokerHandLogic.HandValueType.STRAIGHT_FLUSH, "5c 4c 3c 2c Ac")]
 	[InlineData("Tc 9d 8d 7d 6d 5d 2h", PokerHandLogic.HandValueType.STRAIGHT_FLUSH, "9d 8d 7d 6d 5d")]
+	[InlineData("Kh Qh Qs Js Ts 9s 8s", PokerHandLogic.HandValueType.STRAIGHT_FLUSH, "Qs Js Ts 9s 8s")]
 	[InlineData("7s 7h 7d 7c Kd 2s 3h", PokerHandLogic.HandValueType.FOUR_OF_A_KIND, "7d 7h 7s 7c Kd")]
 	[InlineData("Ks Kh Kd 9c 9d 9s 2h", PokerHandLogic.HandValueType.FULL_HOUSE, "Ks Kh Kd 9c 9d")]
 	[InlineData("2h 5h 9h Jh Kh Tc Qd", PokerHandLogic.HandValueType.FLUSH, "Kh Jh 9h 5h 2h")]

@@ -101,6 +101,8 @@ public class Job21_AdsTests : ServerTest
 		EngineHost.QueueClick(banner.center);
 		EngineHost.RunFrame();
 		Assert.StartsWith("http://" + StandInServer.AdsHost + StandInServer.LandingPath + "?Ad=", EngineHost.lastOpenedURL);
+		Assert.True(RunUntil(() => server.RequestsWithAction("CLICK").Count > 0));
+		Assert.Equal(("TORSALIX", "Menu_Banner"), (server.RequestsWithAction("CLICK")[0].Query["AdNetwork"], server.RequestsWithAction("CLICK")[0].Query["Pid"]));
 
 		server.AdDisplayTime = 2f;
 		Launch();

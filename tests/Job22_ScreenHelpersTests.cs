@@ -229,5 +229,6 @@ public class Job22_ScreenHelpersTests : EngineTest
 		clip.frameRate = 60;
 		Assert.Equal(0.25f, data.CreateAnimationEventBasedOnFrame(clip).time, 5);
 		Assert.Equal(0.51f, data.CreateAnimationEventBasedOnTime().time);
+		Assert.Equal(SendMessageOptions.DontRequireReceiver, data.CreateAnimationEventBasedOnTime().messageOptions);
 	}
 }

@@ -350,6 +350,7 @@ public class AdProviderMMC : IAdProvider
     
     protected void OnAd_Clicked_MMC( AdProviderMMC_Ad eventTrigger )
     {
+        OnAd_Clicked();
     }
     
     #endregion

@@ -39,11 +39,11 @@ public abstract class AdProviderNeatPlug : IAdProvider
 	protected abstract void LoadInterstitialAd_Derived(bool hide = false);
 	protected abstract void ShowInterstitialAd_Derived();
 
-	protected abstract void LoadBannerAd_Derived( BannerAdType adType, AdManager.BannerAdPositionLayout layout, int offsetX = 0, int offsetY = 0, bool hide = false );
+	protected abstract void LoadBannerAd_Derived(BannerAdType adType, AdManager.BannerAdPositionLayout layout, int offsetX = 0, int offsetY = 0, bool hide = false);
 	protected abstract void ShowBannerAd_Derived();
 	protected abstract void HideBannerAd_Derived();
-	protected abstract bool RepositionBannerAd_Derived(AdManager.BannerAdPositionLayout layout, int offsetX = 0, int offsetY = 0 );
-	protected abstract bool IsBannerAdTypeAvailable( BannerAdType bannerAdType );
+	protected abstract bool RepositionBannerAd_Derived(AdManager.BannerAdPositionLayout layout, int offsetX = 0, int offsetY = 0);
+	protected abstract bool IsBannerAdTypeAvailable(BannerAdType bannerAdType);
 
 	#endregion
 

@@ -183,6 +183,10 @@ public class PokerHandLogic {
 						if(validColorsForStraightFlush.Count <= 0) {
 							highestStraightFlushIndex = cardValueIndex;
 							validColorsForStraightFlush = (from card in cardsAvailableForHand where (card.value == indexedCardValues[cardValueIndex]) group card by card.color into colorGroup select colorGroup.First().color).ToList();
+							while(highestStraightFlushIndex+1 < indexedCardValues.Length && validColorsForStraightFlush.Intersect(from card in cardsAvailableForHand where (card.value == indexedCardValues[highestStraightFlushIndex+1]) select card.color).Any()) {
+								highestStraightFlushIndex++;
+								validColorsForStraightFlush = validColorsForStraightFlush.Intersect(from card in cardsAvailableForHand where (card.value == indexedCardValues[highestStraightFlushIndex]) select card.color).ToList();
+							}
 						}
 					}
 

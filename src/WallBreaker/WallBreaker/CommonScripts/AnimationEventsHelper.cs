@@ -33,7 +33,7 @@ public class AnimationEventsHelper : MonoBehaviour_CustomBase
 		//_____________________________________________________
 		public AnimationEvent CreateAnimationEventBasedOnTime()
 		{
-			return new AnimationEvent { time = time, functionName = functionName };
+			return new AnimationEvent { time = time, functionName = functionName, messageOptions = messageOptions };
 		}
 
 		//_____________________________________________________    

@@ -83,6 +83,8 @@ namespace CustomAnimationSystem
 		
 		protected bool subEventStarted = false;
 		
+		protected List<AnimationNode> endedAnimationNodes = new List<AnimationNode>();
+		
 		public ConcurrentAnimationNode(params AnimationNode[] concurrentAnimationNodes)
 		{
 			animationNodes = concurrentAnimationNodes.ToList();
@@ -99,6 +101,7 @@ namespace CustomAnimationSystem
 				    animationNodes[i].Start ();
 			}
 
+			endedAnimationNodes.Clear();
 			subEventStarted = true;
         }
 		
@@ -110,9 +113,11 @@ namespace CustomAnimationSystem
 			
 			for (int i = 0; i < animationNodes.Count; i ++)
 			{
-                if (animationNodes[i] != null)
+                if (animationNodes[i] != null && !endedAnimationNodes.Contains(animationNodes[i]))
                 {
                     float currentRemainingTime = animationNodes[i].AnimationUpdate(remainingTime);
+                    if (0.0f < currentRemainingTime)
+                        endedAnimationNodes.Add(animationNodes[i]);
                     if (currentRemainingTime < minimalRemainingTime)
                         minimalRemainingTime = currentRemainingTime;
                 }

@@ -54,6 +54,7 @@ public class SmoothPathSegmented : SmoothPath
 
 	public override List<Vector3> GetLocalPositionsForValues( float[] values )
 	{
+		values = ( float[] )values.Clone( ) ;
 		// create output array
 		Vector3[]			outputVectors = new Vector3[values.Length] ;
 
@@ -96,6 +97,7 @@ public class SmoothPathSegmented : SmoothPath
 
 	public override List<Quaternion> GetLocalRotationsForValues( float[] values )
 	{
+		values = ( float[] )values.Clone( ) ;
 		// create output array
 		Quaternion[]		outputRotations = new Quaternion[values.Length] ;
 
@@ -143,7 +145,8 @@ public class SmoothPathSegmented : SmoothPath
 		// sort elements list by the element offset
 		elements.Sort( ( x, y ) => { return x.GetPathPosition( ) < y.GetPathPosition( ) ? -1
 	                                                    : ( x.GetPathPosition( ) > y.GetPathPosition( ) ? 1 : 0 ) ; } ) ;
-		elements = new List<T>( elements ) ; elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
+		elements = new List<T>( elements ) ;
+		elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
 
 		// constants
 		float					valueBase = 0.0f ;
@@ -176,7 +179,8 @@ public class SmoothPathSegmented : SmoothPath
 		// sort elements list by the element offset
 		elements.Sort( ( x, y ) => { return x.GetPathPosition( ) < y.GetPathPosition( ) ? -1
 	                                                    : ( x.GetPathPosition( ) > y.GetPathPosition( ) ? 1 : 0 ) ; } ) ;
-		elements = new List<T>( elements ) ; elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
+		elements = new List<T>( elements ) ;
+		elements.Sort( ( x, y ) => Mathf.Repeat( x.GetPathPosition( ) + offset, pathLength ).CompareTo( Mathf.Repeat( y.GetPathPosition( ) + offset, pathLength ) ) ) ;
 
 		// constants
 		float					valueBase = 0.0f ;

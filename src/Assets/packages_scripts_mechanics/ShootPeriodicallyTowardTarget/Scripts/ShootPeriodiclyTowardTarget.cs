@@ -23,7 +23,7 @@ public class ShootPeriodiclyTowardTarget : MonoBehaviour_CustomBase {
 	{
 		if(nextShootTime < Time.time)
 		{
-			GameObjectPoolManager.manager.CreateNewInstanceOf(poolableBulletID, Vector3.zero, Quaternion.LookRotation(target.position - _transform.position).eulerAngles);
+			GameObjectPoolManager.manager.CreateNewInstanceOf(poolableBulletID, _transform.position, Quaternion.LookRotation(target.position - _transform.position).eulerAngles);
 			nextShootTime = Time.time + shootPeriod;
 		}
 	}

@@ -13,7 +13,7 @@ public class AudioClipRandomPlayer : MonoBehaviour_CustomBase {
 	{
 		get
 		{
-			if (audioSource == null)
+			if(audioSource == null)
 			{
 				audioSource = GetComponent<AudioSource>();
 			}
@@ -31,12 +31,12 @@ public class AudioClipRandomPlayer : MonoBehaviour_CustomBase {
 
 	public void Play()
 	{
-		if (usedAudioSource == null || audioClips == null || audioClips.Count == 0)
+		if(usedAudioSource == null || audioClips == null || audioClips.Count == 0)
 		{
 			return;
 		}
 		AudioClip clip = audioClips[Random.Range(0, audioClips.Count)];
-		if (clip != null)
+		if(clip != null)
 		{
 			usedAudioSource.clip = clip;
 			usedAudioSource.Play();
@@ -45,7 +45,7 @@ public class AudioClipRandomPlayer : MonoBehaviour_CustomBase {
 
 	public void Stop()
 	{
-		if (usedAudioSource != null)
+		if(usedAudioSource != null)
 		{
 			usedAudioSource.Stop();
 		}
