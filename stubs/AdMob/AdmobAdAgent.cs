@@ -40,7 +40,6 @@ public class AdmobAdAgent : MonoBehaviour
     internal static void FireFailedToReceiveAdInterstitial(string error) { if (OnFailedToReceiveAdInterstitial != null) OnFailedToReceiveAdInterstitial(error); }
     internal static void FirePresentScreenInterstitial() { if (OnPresentScreenInterstitial != null) OnPresentScreenInterstitial(); }
     internal static void FireDismissScreenInterstitial() { if (OnDismissScreenInterstitial != null) OnDismissScreenInterstitial(); }
-    internal static void FireLeaveApplicationInterstitial() { if (OnLeaveApplicationInterstitial != null) OnLeaveApplicationInterstitial(); }
     internal static void FireAdShown() { if (OnAdShown != null) OnAdShown(); }
     internal static void FireAdHidden() { if (OnAdHidden != null) OnAdHidden(); }
 }

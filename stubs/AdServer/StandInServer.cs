@@ -73,7 +73,6 @@ namespace AdServer
             Requests.Where(r => string.Equals(r.Action, action, StringComparison.OrdinalIgnoreCase)).ToArray();
         public IReadOnlyList<RecordedRequest> TrackedEvents =>
             Requests.Where(r => r.Host == TrackingHost && r.Method == "POST").ToArray();
-        public void ClearRequests() { lock (gate) requests.Clear(); }
 
         public void Start()
         {

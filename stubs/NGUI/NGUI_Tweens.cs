@@ -10,8 +10,6 @@ public abstract class UITweener : MonoBehaviour
     bool mStarted;
     float mStartTime;
 
-    public float tweenFactor { get { return mFactor; } }
-
     // Back to the start: factor 0, the `from` value applied, the delay counted again.
     public void ResetToBeginning()
     {

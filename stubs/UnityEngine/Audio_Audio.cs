@@ -11,19 +11,11 @@ namespace UnityEngine
         public AudioClip() { name = ""; }
 
         public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
-        public int samples { get { return _samples; } }
-        public int channels { get { return _channels; } }
-        public int frequency { get { return _frequency; } }
-        public bool isReadyToPlay { get { return true; } }
 
         // A clip of lengthSamples samples per channel at frequency Hz: length = lengthSamples / frequency seconds.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip { name = name ?? "", _samples = Math.Max(0, lengthSamples), _channels = Math.Max(1, channels), _frequency = Math.Max(1, frequency) };
-        }
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-        {
-            return Create(name, lengthSamples, channels, frequency, stream);
         }
     }
 
@@ -41,12 +33,6 @@ namespace UnityEngine
         public bool mute;
         public bool loop;
         public bool playOnAwake = true;   // plain state: the stand-in does not start sources by itself
-        public int priority = 128;
-        public float panStereo;
-        public float spatialBlend;
-        public bool ignoreListenerVolume;
-        public bool ignoreListenerPause;
-        public bool bypassEffects;
 
         // Every Play / PlayOneShot / PlayClipAtPoint, in order, for the host to check (cleared by EngineHost.Reset).
         public struct PlayRecord
@@ -64,7 +50,6 @@ namespace UnityEngine
 
         bool _playing, _paused;
         float _start;           // game time at which the clip's position 0 is (position = (Time.time - _start) * |pitch|)
-        float _pausedPosition;
         float _pendingTime;     // position set while not playing, used by the next Play
         float _oneShotEnd = -1f;
         int _ownerId;           // playback state belongs to this instance only (not to clones made by Instantiate)
@@ -100,26 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                Mine();
-                if (_paused) return _pausedPosition;
-                if (!MainPlaying) return _playing ? 0f : _pendingTime;
-                float p = Mathf.Max(0f, Position);
-                if (loop && clip.length > 0f) p %= clip.length;
-                return p;
-            }
-            set
-            {
-                Mine();
-                if (_paused) _pausedPosition = value;
-                else if (MainPlaying) _start = Time.time - (Speed > 0f ? value / Speed : 0f);
-                else _pendingTime = value;
-            }
-        }
-
         void Record(AudioClip c, float vol, bool oneShot)
         {
             playHistory.Add(new PlayRecord { source = this, clip = c, volume = vol, pitch = pitch, mute = mute, oneShot = oneShot, time = Time.time });
@@ -137,10 +102,7 @@ namespace UnityEngine
         }
 
         public void Play() { StartAt(0f); }
-        public void Play(ulong delay) { StartAt(delay / 44100f); }   // delay in samples at 44.1 kHz, as in the engine
-        public void PlayDelayed(float delay) { StartAt(Mathf.Max(0f, delay)); }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             Mine();
@@ -154,36 +116,6 @@ namespace UnityEngine
         {
             Mine();
             _playing = false; _paused = false; _pendingTime = 0f; _oneShotEnd = -1f;
-        }
-
-        public void Pause()
-        {
-            Mine();
-            if (_paused || !MainPlaying) return;
-            _pausedPosition = time;
-            _paused = true;
-        }
-
-        public void UnPause()
-        {
-            Mine();
-            if (!_paused) return;
-            _paused = false;
-            _start = Time.time - (Speed > 0f ? _pausedPosition / Speed : 0f);
-        }
-
-        // Makes an object "One shot audio" at the position that plays the clip and is destroyed when it ends.
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-        {
-            if (clip == null) return;
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            var src = go.AddComponent<AudioSource>();
-            src.clip = clip;
-            src.volume = volume;
-            src.Play();
-            Object.Destroy(go, clip.length);
         }
     }
 }

@@ -9,11 +9,6 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
     public enum SystemLanguage
     {
         Afrikaans = 0, Arabic = 1, Basque = 2, Belarusian = 3, Bulgarian = 4, Catalan = 5, Chinese = 6, Czech = 7, Danish = 8,
@@ -31,18 +26,11 @@ namespace UnityEngine
         internal static float s_DeltaTime, s_UnscaledDeltaTime;
         internal static bool s_InFixed;
         public static float time => (float)s_Time;
-        public static double timeAsDouble => s_Time;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
-        public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float unscaledTime => (float)s_Unscaled;
-        public static float fixedTime => (float)s_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float smoothDeltaTime => s_DeltaTime;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoadTime);
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)s_Unscaled;
         public static float timeScale { get; set; } = 1f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void AdvanceInternal(float dt)
         {
@@ -67,9 +55,7 @@ namespace UnityEngine
     {
         internal static int s_LoadedLevel;
         public static int loadedLevel => s_LoadedLevel;
-        public static string loadedLevelName => "Level" + s_LoadedLevel;
         public static int levelCount => EngineHost.levelCount;
-        public static bool isLoadingLevel => false;
         public static void LoadLevel(int index) => CoreLoop.LoadLevel(index, null);
         public static AsyncOperation LoadLevelAsync(int index)
         {
@@ -81,17 +67,8 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => EngineHost.internetReachability;
         public static string persistentDataPath => EngineHost.EnsureDir(EngineHost.persistentDataPath);
         public static string temporaryCachePath => EngineHost.EnsureDir(EngineHost.temporaryCachePath);
-        public static string dataPath => EngineHost.EnsureDir(Path.Combine(Path.GetTempPath(), "unity-standin", "data"));
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
-        public static string unityVersion => "4.6.9f1";
-        public static string version => "1.0";
-        public static RuntimePlatform platform =>
-            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
-            RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         public static SystemLanguage systemLanguage
         {
@@ -166,7 +143,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, "s") ?? defaultValue;
         public static bool HasKey(string key) { lock (s_Lock) return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { lock (s_Lock) Prefs.Remove(key); }
-        public static void DeleteAll() { lock (s_Lock) Prefs.Clear(); }
         public static void Save()
         {
             lock (s_Lock)
@@ -189,24 +165,12 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         public static void Log(object message) => EngineHost.AddLog(LogType.Log, Str(message), null);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => EngineHost.AddLog(LogType.Warning, Str(message), null);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => EngineHost.AddLog(LogType.Error, Str(message), null);
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context) =>
             EngineHost.AddLog(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-        public static void Break() { }
         static string Str(object m) => m == null ? "Null" : m.ToString();
     }
 
@@ -217,7 +181,6 @@ namespace UnityEngine
         static int s_Level = DefaultLevel;
         public static string[] names => (string[])s_Names.Clone();
         public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = Math.Max(0, Math.Min(s_Names.Length - 1, index));
         internal static void ResetInternal() => s_Level = DefaultLevel;
     }

@@ -20,8 +20,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
         internal void Complete() { isDone = true; progress = 1f; }
     }
 

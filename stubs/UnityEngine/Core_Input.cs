@@ -26,7 +26,6 @@ namespace UnityEngine
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
@@ -34,7 +33,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -50,7 +48,6 @@ namespace UnityEngine
         public Vector3 userAcceleration { get; internal set; }
         public Vector3 rotationRate { get; internal set; }
         public Vector3 rotationRateUnbiased { get; internal set; }
-        public float updateInterval { get; set; } = 1f / 60f;
     }
 
     public static class Screen
@@ -60,7 +57,6 @@ namespace UnityEngine
         static ScreenOrientation s_Current = ScreenOrientation.LandscapeLeft;
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 160f;
         public static bool fullScreen { get; set; } = true;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static bool autorotateToPortrait { get; set; } = true;
@@ -111,20 +107,14 @@ namespace UnityEngine
         public static int touchCount => s_Touches.Length;
         public static Touch GetTouch(int index) => s_Touches[index];
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
         public static DeviceOrientation deviceOrientation => EngineHost.deviceOrientation;
         public static Vector3 acceleration { get; internal set; }
         public static Gyroscope gyro => s_Gyro;
         public static Vector3 mousePosition { get; internal set; }
-        public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown => s_Down.Count > 0;
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         internal static void SetKeyInternal(KeyCode key, bool held)
         {

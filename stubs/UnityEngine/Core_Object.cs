@@ -71,20 +71,13 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-        public static Object[] FindObjectsOfType(Type type) => CoreLoop.FindLive(type).ToArray();
         public static T[] FindObjectsOfType<T>() where T : Object => CoreLoop.FindLive(typeof(T)).ConvertAll(o => (T)o).ToArray();
 
         // ---- instantiation ----
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null, true);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, position, true, rotation, null, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, position, true, rotation, parent, true);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, null, false, null, parent, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, null, false, null, parent, instantiateInWorldSpace);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
 
         internal Object CloneShallowInternal() => (Object)MemberwiseClone();
         internal void NewIdentityInternal() { m_InstanceID = s_NextId++; m_Destroyed = false; m_PendingDestroy = false; }

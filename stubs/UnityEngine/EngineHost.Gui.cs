@@ -30,9 +30,6 @@ namespace UnityEngine
         // Same, at the center of a recorded control.
         public static void QueueClick(GuiRecord control) { QueueClick(control.center); }
 
-        // A click given in screen coordinates (origin bottom-left, as Input.mousePosition).
-        public static void QueueClickScreen(Vector2 screenPosition) { QueueClick(new Vector2(screenPosition.x, Screen.height - screenPosition.y)); }
-
         // The recorded controls of a kind whose text contains the given text.
         public static List<GuiRecord> FindGui(string kind, string textContains = null)
         {

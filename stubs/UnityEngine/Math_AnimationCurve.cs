@@ -42,7 +42,6 @@ namespace UnityEngine
         WrapMode m_PreWrapMode = WrapMode.ClampForever;
         WrapMode m_PostWrapMode = WrapMode.ClampForever;
 
-        public AnimationCurve() { m_Keys = new Keyframe[0]; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         // Copies in and out, sorted by time, as the engine.
@@ -57,9 +56,6 @@ namespace UnityEngine
             }
         }
         public int length => m_Keys == null ? 0 : m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
-        public WrapMode preWrapMode { get => m_PreWrapMode; set => m_PreWrapMode = value; }
-        public WrapMode postWrapMode { get => m_PostWrapMode; set => m_PostWrapMode = value; }
 
         static void StableSortByTime(List<Keyframe> list)
         {
@@ -68,63 +64,6 @@ namespace UnityEngine
             indexed.Sort((a, b) => { int c = a.Value.time.CompareTo(b.Value.time); return c != 0 ? c : a.Key.CompareTo(b.Key); });
             list.Clear();
             foreach (var kv in indexed) list.Add(kv.Value);
-        }
-
-        // Returns the new key's index, or -1 when a key already sits at that time.
-        public int AddKey(Keyframe key)
-        {
-            var list = new List<Keyframe>(m_Keys ?? new Keyframe[0]);
-            for (int i = 0; i < list.Count; i++) if (list[i].time == key.time) return -1;
-            int idx = 0;
-            while (idx < list.Count && list[idx].time < key.time) idx++;
-            list.Insert(idx, key);
-            m_Keys = list.ToArray();
-            return idx;
-        }
-        // The engine gives such a key smooth tangents from its neighbours.
-        public int AddKey(float time, float value)
-        {
-            int idx = AddKey(new Keyframe(time, value));
-            if (idx >= 0) SmoothTangents(idx, 0f);
-            return idx;
-        }
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            int idx = AddKey(key);
-            return idx;
-        }
-        public void RemoveKey(int index)
-        {
-            var list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
-        public void SmoothTangents(int index, float weight)
-        {
-            if (m_Keys == null || index < 0 || index >= m_Keys.Length) return;
-            Keyframe k = m_Keys[index];
-            float slope = 0f;
-            if (index > 0 && index < m_Keys.Length - 1)
-            {
-                Keyframe p = m_Keys[index - 1], n = m_Keys[index + 1];
-                float s1 = (k.value - p.value) / Math.Max(1e-6f, k.time - p.time);
-                float s2 = (n.value - k.value) / Math.Max(1e-6f, n.time - k.time);
-                slope = (s1 + s2) * 0.5f;
-            }
-            else if (index > 0)
-            {
-                Keyframe p = m_Keys[index - 1];
-                slope = (k.value - p.value) / Math.Max(1e-6f, k.time - p.time);
-            }
-            else if (m_Keys.Length > 1)
-            {
-                Keyframe n = m_Keys[1];
-                slope = (n.value - k.value) / Math.Max(1e-6f, n.time - k.time);
-            }
-            k.inTangent = slope;
-            k.outTangent = slope;
-            m_Keys[index] = k;
         }
 
         public float Evaluate(float time)
@@ -165,19 +104,11 @@ namespace UnityEngine
             }
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public bool Equals(AnimationCurve other)

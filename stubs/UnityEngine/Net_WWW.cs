@@ -17,17 +17,6 @@ namespace UnityEngine
         readonly string boundary = "----StandInFormBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-        public void AddField(string fieldName, string value, Encoding e) { AddField(fieldName, value); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            files.Add((fieldName, contents ?? new byte[0], fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
-        }
-
-        // The fields, for a host to inspect.
-        public IList<KeyValuePair<string, string>> fieldsForHost { get { return fields.AsReadOnly(); } }
 
         public Dictionary<string, string> headers
         {
@@ -87,7 +76,6 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, form != null ? form.headers : null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             _url = url ?? "";
@@ -172,15 +160,10 @@ namespace UnityEngine
 
         public string url { get { return _url; } }
         public bool isDone { get { return _done; } }
-        public float progress { get { return _done ? 1f : 0f; } }
-        public float uploadProgress { get { return _done ? 1f : 0f; } }
-        public int bytesDownloaded { get { return _done ? _bytes.Length : 0; } }
 
         // null while loading and on success; the failure (message, or "404 Not Found" for a non-2xx status) otherwise.
         public string error { get { return _done ? _error : null; } }
-        public byte[] bytes { get { return _done ? _bytes : new byte[0]; } }
         public string text { get { return _done ? Encoding.UTF8.GetString(_bytes) : ""; } }
-        public Dictionary<string, string> responseHeaders { get { return _done ? new Dictionary<string, string>(_responseHeaders) : new Dictionary<string, string>(); } }
 
         public Texture2D texture
         {
@@ -195,7 +178,6 @@ namespace UnityEngine
                 return _texture;
             }
         }
-        public Texture2D textureNonReadable { get { return texture; } }
 
         public void LoadImageIntoTexture(Texture2D tex)
         {
@@ -204,10 +186,5 @@ namespace UnityEngine
         }
 
         public void Dispose() { _disposed = true; }
-
-        public static string EscapeURL(string s) { return s == null ? null : WebUtility.UrlEncode(s); }
-        public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
-        public static string UnEscapeURL(string s) { return s == null ? null : WebUtility.UrlDecode(s); }
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
     }
 }

@@ -8,13 +8,6 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1f;
-        public float drag;
-        public float angularDrag = 0.05f;
-        public bool freezeRotation;
-        public bool detectCollisions = true;
         bool _sleeping;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -35,30 +28,12 @@ namespace UnityEngine
         public Vector3 point;
         public Vector3 normal;
         public float distance;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
-
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Rigidbody r = t.GetComponent<Rigidbody>();
-                    if (r != null) return r;
-                }
-                return null;
-            }
-        }
-
-        // World-space axis-aligned box around the collider.
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         // Hit distance along the (normalized) ray, or false. A ray starting inside the shape does not hit it (as in the engine).
         internal virtual bool RayTestInternal(Ray ray, out float distance, out Vector3 normal)
@@ -75,20 +50,12 @@ namespace UnityEngine
             hitInfo = new RaycastHit { collider = this, distance = d, normal = n, point = ray.origin + ray.direction * d };
             return true;
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Bounds b = bounds;
-            return Vector3.Max(b.min, Vector3.Min(b.max, position));
-        }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
-
-        public override Bounds bounds { get { return Renderer.TransformBoundsInternal(transform, new Bounds(center, size)); } }
 
         // Slab test in the box's local space (scale included), distances measured in world space.
         internal override bool RayTestInternal(Ray ray, out float distance, out Vector3 normal)
@@ -123,48 +90,9 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        Vector3 WorldCenter { get { return transform.TransformPoint(center); } }
-        float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-            }
-        }
-
-        public override Bounds bounds { get { float r = WorldRadius; return new Bounds(WorldCenter, new Vector3(2f * r, 2f * r, 2f * r)); } }
-
-        internal override bool RayTestInternal(Ray ray, out float distance, out Vector3 normal)
-        {
-            distance = 0f; normal = Vector3.zero;
-            Vector3 dir = ray.direction.normalized;
-            Vector3 c = WorldCenter; float r = WorldRadius;
-            Vector3 oc = ray.origin - c;
-            float b = Vector3.Dot(oc, dir);
-            float cc = Vector3.Dot(oc, oc) - r * r;
-            if (cc <= 0f) return false;                 // origin inside
-            float disc = b * b - cc;
-            if (disc < 0f) return false;
-            float t = -b - Mathf.Sqrt(disc);
-            if (t < 0f) return false;
-            distance = t;
-            normal = (ray.origin + dir * t - c).normalized;
-            return true;
-        }
-    }
-
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        public const int IgnoreRaycastLayer = 4;
-        public const int AllLayers = -1;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers = true;
 
         // All hits, nearest first, against enabled colliders on active objects (layer masks are not used by the stand-in).
@@ -191,21 +119,8 @@ namespace UnityEngine
             hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
             return hits.Count > 0;
         }
-        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-        public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Raycast(ray, out h, maxDistance); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction)); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Raycast(new Ray(origin, direction), maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
 
         public static RaycastHit[] RaycastAll(Ray ray) { return Cast(ray, Mathf.Infinity).ToArray(); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return Cast(ray, maxDistance).ToArray(); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Cast(ray, maxDistance).ToArray(); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(new Ray(origin, direction)); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return RaycastAll(new Ray(origin, direction), maxDistance); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return RaycastAll(new Ray(origin, direction), maxDistance); }
     }
 }

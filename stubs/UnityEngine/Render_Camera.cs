@@ -9,10 +9,6 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect = new Rect(0f, 0f, 1f, 1f);   // normalized viewport rect on the screen
 
         float _aspect = -1f;
@@ -26,15 +22,12 @@ namespace UnityEngine
             }
             set { _aspect = value; }
         }
-        public void ResetAspect() { _aspect = -1f; }
 
         public Rect pixelRect
         {
             get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
             set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
 
         // The first enabled camera tagged "MainCamera" on an active object.
         public static Camera main
@@ -46,18 +39,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public static Camera[] allCameras
-        {
-            get
-            {
-                var list = new List<Camera>();
-                foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                    if (c != null && c.enabled) list.Add(c);
-                return list.ToArray();
-            }
-        }
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         // Half extents of the view at distance z along the forward axis.
         void HalfExtents(float z, out float halfW, out float halfH)

@@ -52,16 +52,9 @@ namespace UnityEngine
         public static void Begin(int mode) { recorded.Add(new Command { op = "Begin", mode = mode }); }
         public static void End() { Rec("End"); }
         public static void Vertex3(float x, float y, float z) { recorded.Add(new Command { op = "Vertex", vector = new Vector3(x, y, z) }); }
-        public static void Vertex(Vector3 v) { recorded.Add(new Command { op = "Vertex", vector = v }); }
         public static void Color(Color c) { recorded.Add(new Command { op = "Color", color = c }); }
-        public static void TexCoord2(float x, float y) { recorded.Add(new Command { op = "TexCoord", vector = new Vector3(x, y, 0f) }); }
-        public static void TexCoord(Vector3 v) { recorded.Add(new Command { op = "TexCoord", vector = v }); }
         public static void PushMatrix() { Rec("PushMatrix"); }
         public static void PopMatrix() { Rec("PopMatrix"); }
         public static void LoadOrtho() { Rec("LoadOrtho"); }
-        public static void LoadIdentity() { Rec("LoadIdentity"); }
-        public static void LoadPixelMatrix() { Rec("LoadPixelMatrix"); }
-        public static void MultMatrix(Matrix4x4 m) { Rec("MultMatrix"); }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { recorded.Add(new Command { op = "Clear", color = backgroundColor }); }
     }
 }

@@ -8,19 +8,7 @@ namespace UnityEngine
 {
     public class Shader : Object
     {
-        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-
         public Shader() { name = ""; }
-
-        // Every shader name is found (the stand-in has no shader files); the same name gives the same Shader.
-        public static Shader Find(string name)
-        {
-            if (name == null) return null;
-            Shader s;
-            if (!found.TryGetValue(name, out s) || s == null) { s = new Shader { name = name }; found[name] = s; }
-            return s;
-        }
-        public bool isSupported { get { return true; } }
     }
 
     public class Material : Object
@@ -75,40 +63,12 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
         public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public float GetFloat(string propertyName) { float f; return floats.TryGetValue(propertyName, out f) ? f : 0f; }
-        public void SetInt(string propertyName, int value) { floats[propertyName] = value; }
-        public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-        public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
-        public Texture GetTexture(string propertyName) { Texture t; return textures.TryGetValue(propertyName, out t) ? t : null; }
-        public void SetTextureOffset(string propertyName, Vector2 value) { offsets[propertyName] = value; }
-        public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
-        public void SetTextureScale(string propertyName, Vector2 value) { scales[propertyName] = value; }
-        public Vector2 GetTextureScale(string propertyName) { Vector2 v; return scales.TryGetValue(propertyName, out v) ? v : Vector2.one; }
-        public bool HasProperty(string propertyName)
-        {
-            return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName)
-                || propertyName == "_Color" || propertyName == "_MainTex";
-        }
         public bool SetPass(int pass) { return true; }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (var kv in mat.colors) colors[kv.Key] = kv.Value;
-            foreach (var kv in mat.floats) floats[kv.Key] = kv.Value;
-            foreach (var kv in mat.textures) textures[kv.Key] = kv.Value;
-            foreach (var kv in mat.offsets) offsets[kv.Key] = kv.Value;
-            foreach (var kv in mat.scales) scales[kv.Key] = kv.Value;
-        }
     }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
     public enum TextureFormat
     {
         Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12,
@@ -120,10 +80,6 @@ namespace UnityEngine
         protected int _width, _height;
         public virtual int width { get { return _width; } set { _width = value; } }
         public virtual int height { get { return _height; } set { _height = value; } }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public int anisoLevel = 1;
-        public float mipMapBias;
         public Vector2 texelSize { get { return new Vector2(_width > 0 ? 1f / _width : 0f, _height > 0 ? 1f / _height : 0f); } }
         public Texture() { name = ""; }
     }
@@ -140,8 +96,6 @@ namespace UnityEngine
         {
             _width = width; _height = height; this.format = format; this.mipmap = mipmap;
         }
-
-        public int mipmapCount { get { return mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(_width, _height)), 2)) : 1; } }
 
         // Reads the size from PNG (IHDR) or JPEG (SOFn) bytes. Bad data: false and an 8x8 texture, as in the engine.
         public bool LoadImage(byte[] data)
@@ -164,11 +118,6 @@ namespace UnityEngine
         }
 
         public void Apply() { applyCount++; }
-        public void Apply(bool updateMipmaps) { Apply(); }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { Apply(); }
-
-        public bool Resize(int width, int height) { _width = width; _height = height; pngBytes = null; return true; }
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { this.format = format; mipmap = hasMipMap; return Resize(width, height); }
 
         public override int width { get { return _width; } set { throw new Exception("Texture2D.width can't be set; use Resize"); } }
         public override int height { get { return _height; } set { throw new Exception("Texture2D.height can't be set; use Resize"); } }

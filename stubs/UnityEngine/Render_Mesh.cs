@@ -26,7 +26,6 @@ namespace UnityEngine
         }
 
         public int vertexCount { get { return _vertices.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
 
         // As in the engine, getters and setters copy the arrays.
         public Vector3[] vertices
@@ -55,9 +54,6 @@ namespace UnityEngine
         }
         public Vector3[] normals { get { return Copy(_normals); } set { if (SameSize(value, "normals")) _normals = Copy(value); } }
         public Vector2[] uv { get { return Copy(_uv); } set { if (SameSize(value, "uv")) _uv = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(_uv2); } set { if (SameSize(value, "uv2")) _uv2 = Copy(value); } }
-        public Color[] colors { get { return Copy(_colors); } set { if (SameSize(value, "colors")) _colors = Copy(value); } }
-        public Vector4[] tangents { get { return Copy(_tangents); } set { if (SameSize(value, "tangents")) _tangents = Copy(value); } }
 
         public int[] triangles
         {
@@ -80,8 +76,6 @@ namespace UnityEngine
                 RecalculateBounds();   // the engine recomputes the bounds when triangles are set
             }
         }
-        public int[] GetTriangles(int submesh) { return triangles; }
-        public void SetTriangles(int[] tris, int submesh) { triangles = tris; }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)
@@ -113,10 +107,7 @@ namespace UnityEngine
             _normals = n;
         }
 
-        public void RecalculateTangents() { }
         public void Optimize() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
 
         internal Mesh CloneInternal()
         {
@@ -156,7 +147,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         // Arrays here are replaced, never changed in place, so clones made by Instantiate stay independent.
         [SerializeField] Material[] _materials = new Material[0];
         bool[] _instancedFlags = new bool[0];
@@ -166,21 +156,11 @@ namespace UnityEngine
             get { if (_instanceOwner != GetInstanceID()) { _instancedFlags = new bool[_materials.Length]; _instanceOwner = GetInstanceID(); } return _instancedFlags; }
             set { _instancedFlags = value; _instanceOwner = GetInstanceID(); }
         }
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool receiveShadows = true;
-        public bool castShadows = true;
 
         public Material sharedMaterial
         {
             get { return _materials.Length > 0 ? _materials[0] : null; }
             set { SetAt(0, value, false); }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])_materials.Clone(); }
-            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); _instanced = new bool[_materials.Length]; }
         }
 
         // As in the engine: the first access gives this renderer its own copy of the material.
@@ -193,12 +173,6 @@ namespace UnityEngine
                 return _materials[0];
             }
             set { SetAt(0, value, true); }
-        }
-
-        public Material[] materials
-        {
-            get { for (int i = 0; i < _materials.Length; i++) Instance(i); return (Material[])_materials.Clone(); }
-            set { sharedMaterials = value; var f = new bool[_materials.Length]; for (int i = 0; i < f.Length; i++) f[i] = true; _instanced = f; }
         }
 
         void SetAt(int i, Material m, bool instanced)
@@ -219,86 +193,20 @@ namespace UnityEngine
             m.name = _materials[i].name + " (Instance)";
             SetAt(i, m, true);
         }
-
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-
-        // World-space box around the drawn geometry.
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(transform.position, Vector3.zero); }
-        }
-
-        internal static Bounds TransformBoundsInternal(Transform t, Bounds local)
-        {
-            Vector3 c = local.center, e = local.extents;
-            bool first = true;
-            Vector3 min = Vector3.zero, max = Vector3.zero;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 p = new Vector3(c.x + ((i & 1) != 0 ? e.x : -e.x), c.y + ((i & 2) != 0 ? e.y : -e.y), c.z + ((i & 4) != 0 ? e.z : -e.z));
-                Vector3 w = t.TransformPoint(p);
-                if (first) { min = max = w; first = false; }
-                else { min = Vector3.Min(min, w); max = Vector3.Max(max, w); }
-            }
-            return new Bounds((min + max) * 0.5f, max - min);
-        }
     }
 
     public class MeshRenderer : Renderer
     {
-        public override Bounds bounds
-        {
-            get
-            {
-                MeshFilter f = GetComponent<MeshFilter>();
-                if (f == null || f.sharedMesh == null) return base.bounds;
-                return TransformBoundsInternal(transform, f.sharedMesh.bounds);
-            }
-        }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                if (sprite == null) return base.bounds;
-                return TransformBoundsInternal(transform, sprite.bounds);
-            }
-        }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
-        public Vector2 pivot;                 // in pixels from the rect's bottom-left
-        public float pixelsPerUnit = 100f;
-
         public Sprite() { name = ""; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            // pivot is given normalized (0..1), as in the engine
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
-        }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
-                Vector3 center = new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f);
-                return new Bounds(center, size);
-            }
-        }
-        public Rect textureRect { get { return rect; } }
     }
 }

@@ -4,25 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
-
     public class ParticleSystem : Component
     {
         // Defaults are the engine's for a new system.
         public float duration = 5f;            // read-only in the engine; settable here so a host can build systems
         public bool loop = true;
-        public bool playOnAwake = true;        // plain state: the stand-in does not start systems by itself
-        public float startDelay;
         public float startLifetime = 5f;
         public float startSpeed = 5f;
-        public float startSize = 1f;
-        public float startRotation;
-        public Color startColor = Color.white;
-        public float gravityModifier;
         public float emissionRate = 10f;       // particles per second while emitting
         public int maxParticles = 1000;
         public float playbackSpeed = 1f;
-        public ParticleSystemSimulationSpace simulationSpace = ParticleSystemSimulationSpace.Local;
         public bool enableEmission = true;
 
         enum State { Stopped, Playing, Paused }
@@ -97,7 +88,6 @@ namespace UnityEngine
             }
         }
 
-        public void Play() { Play(true); }
         public void Play(bool withChildren) { foreach (var ps in Systems(withChildren)) ps.PlayOne(); }
         void PlayOne()
         {
@@ -109,18 +99,10 @@ namespace UnityEngine
         }
         void StartCycle() { _emitting = true; _systemTime = 0f; _emitAcc = 0f; }
 
-        public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { foreach (var ps in Systems(withChildren)) { ps.Sync(); ps._emitting = false; ps._state = State.Stopped; ps._systemTime = 0f; } }
 
-        public void Pause() { Pause(true); }
-        public void Pause(bool withChildren) { foreach (var ps in Systems(withChildren)) { ps.Sync(); if (ps._state == State.Playing) ps._state = State.Paused; } }
-
-        public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { foreach (var ps in Systems(withChildren)) { ps.Sync(); ps._deaths = new float[0]; } }
 
-        // Fast-forwards by t seconds, then pauses (as the engine does); restart starts the cycle over first.
-        public void Simulate(float t) { Simulate(t, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
         public void Simulate(float t, bool withChildren, bool restart)
         {
             foreach (var ps in Systems(withChildren))
@@ -137,7 +119,6 @@ namespace UnityEngine
                 ps._state = State.Paused;
             }
         }
-        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep) { Simulate(t, withChildren, restart); }
 
         public void Emit(int count)
         {
@@ -147,8 +128,6 @@ namespace UnityEngine
             _deaths = list.ToArray();
         }
 
-        // True while emitting or while a particle lives.
-        public bool IsAlive() { return IsAlive(true); }
         public bool IsAlive(bool withChildren)
         {
             foreach (var ps in Systems(withChildren))
@@ -159,10 +138,6 @@ namespace UnityEngine
             return false;
         }
 
-        public bool isPlaying { get { Sync(); return _state == State.Playing; } }
-        public bool isPaused { get { Sync(); return _state == State.Paused; } }
-        public bool isStopped { get { Sync(); return _state == State.Stopped; } }
-        public bool isEmitting { get { Sync(); return _state == State.Playing && _emitting; } }
         public int particleCount { get { Sync(); return _deaths.Length; } }
         public float time
         {
