@@ -17,7 +17,6 @@ public class AdmobAd
     public bool bannerVisible { get; private set; }
     public BannerAdType bannerType { get; private set; }
     public AdLayout bannerLayout { get; private set; }
-    public Vector2 bannerOffset { get; private set; }
     public bool interstitialLoaded { get; private set; }
     public bool interstitialShowing { get; private set; }
 
@@ -72,7 +71,6 @@ public class AdmobAd
         EnsureAgent();
         bannerType = adType;
         bannerLayout = layout;
-        bannerOffset = offset;
         mAgent.Post(() =>
         {
             if (!Reachable) { bannerLoaded = false; AdmobAdAgent.FireFailedToReceiveAd(NoNetworkError); return; }
@@ -97,7 +95,6 @@ public class AdmobAd
     public void RepositionBannerAd(AdLayout layout, int offsetX, int offsetY)
     {
         bannerLayout = layout;
-        bannerOffset = new Vector2(offsetX, offsetY);
     }
 
     // Host: a user taps the visible banner (its screen opens, the user leaves the app, comes back).

@@ -1,4 +1,4 @@
-// Stand-in for the ad and tracking servers: a minimal HTTP/1.1 reader and writer (request line, headers, Content-Length or chunked body; answers with Connection: close).
+// Stand-in for the ad and tracking servers: a minimal HTTP/1.1 reader and writer (request line, headers, Content-Length body; answers with Connection: close).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +11,7 @@ namespace AdServer
     {
         public sealed class Request
         {
-            public string Method, Target, Version;
+            public string Method, Target;
             public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             public byte[] Body = Array.Empty<byte>();
         }
@@ -59,31 +59,13 @@ namespace AdServer
             if (string.IsNullOrEmpty(line)) return null;
             var parts = line.Split(' ');
             if (parts.Length < 3) return null;
-            var req = new Request { Method = parts[0].ToUpperInvariant(), Target = parts[1], Version = parts[2] };
+            var req = new Request { Method = parts[0].ToUpperInvariant(), Target = parts[1] };
             while (!string.IsNullOrEmpty(line = ReadLine(s)))
             {
                 int c = line.IndexOf(':');
                 if (c > 0) req.Headers[line.Substring(0, c).Trim()] = line.Substring(c + 1).Trim();
             }
-            if (req.Headers.TryGetValue("Expect", out var expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-            {
-                var cont = Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n");
-                s.Write(cont, 0, cont.Length);
-            }
-            if (req.Headers.TryGetValue("Transfer-Encoding", out var te) && te.Contains("chunked", StringComparison.OrdinalIgnoreCase))
-            {
-                var body = new MemoryStream();
-                while (true)
-                {
-                    string size = (ReadLine(s) ?? "0").Split(';')[0].Trim();
-                    int n = Convert.ToInt32(size, 16);
-                    if (n == 0) { while (!string.IsNullOrEmpty(ReadLine(s))) { } break; }
-                    body.Write(ReadExactly(s, n));
-                    ReadLine(s);
-                }
-                req.Body = body.ToArray();
-            }
-            else if (req.Headers.TryGetValue("Content-Length", out var cl) && int.TryParse(cl, out int len) && len > 0)
+            if (req.Headers.TryGetValue("Content-Length", out var cl) && int.TryParse(cl, out int len) && len > 0)
             {
                 req.Body = ReadExactly(s, len);
             }
@@ -117,33 +99,13 @@ namespace AdServer
             return d;
         }
 
-        // Form fields of a body: application/x-www-form-urlencoded (WWWForm's default) or multipart/form-data.
+        // Form fields of a body: application/x-www-form-urlencoded (WWWForm's encoding).
         public static Dictionary<string, string> ParseForm(Request req)
         {
             if (req.Body.Length == 0) return new Dictionary<string, string>();
             req.Headers.TryGetValue("Content-Type", out var ct);
             ct ??= "";
             string body = Encoding.UTF8.GetString(req.Body);
-            int b = ct.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            if (ct.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) && b >= 0)
-            {
-                var d = new Dictionary<string, string>();
-                string boundary = "--" + ct.Substring(b + 9).Split(';')[0].Trim().Trim('"');
-                foreach (var part in body.Split(boundary))
-                {
-                    int sep = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
-                    if (sep < 0) continue;
-                    string headers = part.Substring(0, sep);
-                    int n = headers.IndexOf(" name=", StringComparison.OrdinalIgnoreCase);
-                    if (n < 0) n = headers.IndexOf(";name=", StringComparison.OrdinalIgnoreCase);
-                    if (n < 0) continue;
-                    string name = headers.Substring(n + 6).Split(';', '\r', '\n')[0].Trim().Trim('"');
-                    string value = part.Substring(sep + 4);
-                    if (value.EndsWith("\r\n")) value = value.Substring(0, value.Length - 2);
-                    d[name] = value;
-                }
-                return d;
-            }
             if (ct.Length == 0 || ct.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
                 return ParseUrlEncoded(body);
             return new Dictionary<string, string>();

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -15,14 +14,12 @@ namespace AdServer
 {
     public sealed class RecordedRequest
     {
-        public DateTime Time { get; init; }
         public string Method { get; init; }
         public string Url { get; init; }                 // absolute URL, e.g. http://www.ads-server.example/ads/?Action=PUB&...
         public string Host { get; init; }
         public string Path { get; init; }
         public IReadOnlyDictionary<string, string> Query { get; init; }
-        public IReadOnlyDictionary<string, string> Form { get; init; }   // form fields of the body (urlencoded or multipart)
-        public string Body { get; init; }
+        public IReadOnlyDictionary<string, string> Form { get; init; }   // form fields of the body (urlencoded)
         public int Status { get; set; }
 
         // The Action parameter, from the query or else the form.
@@ -146,9 +143,8 @@ namespace AdServer
             var form = Http.ParseForm(req);
             recorded = new RecordedRequest
             {
-                Time = DateTime.UtcNow, Method = req.Method, Host = host, Path = path,
+                Method = req.Method, Host = host, Path = path,
                 Url = "http://" + host + pathAndQuery, Query = query, Form = form,
-                Body = Encoding.UTF8.GetString(req.Body),
             };
 
             bool local = host == "127.0.0.1" || host == "localhost";

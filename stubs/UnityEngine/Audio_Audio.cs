@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        int _samples, _channels = 1, _frequency = 44100;
+        int _samples, _frequency = 44100;
 
         public AudioClip() { name = ""; }
 
@@ -15,7 +15,7 @@ namespace UnityEngine
         // A clip of lengthSamples samples per channel at frequency Hz: length = lengthSamples / frequency seconds.
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name ?? "", _samples = Math.Max(0, lengthSamples), _channels = Math.Max(1, channels), _frequency = Math.Max(1, frequency) };
+            return new AudioClip { name = name ?? "", _samples = Math.Max(0, lengthSamples), _frequency = Math.Max(1, frequency) };
         }
     }
 
@@ -34,29 +34,25 @@ namespace UnityEngine
         public bool loop;
         public bool playOnAwake = true;   // plain state: the stand-in does not start sources by itself
 
-        // Every Play / PlayOneShot / PlayClipAtPoint, in order, for the host to check (cleared by EngineHost.Reset).
+        // Every Play / PlayOneShot, in order, for the host to check (cleared by EngineHost.Reset).
         public struct PlayRecord
         {
-            public AudioSource source;
             public AudioClip clip;
             public float volume;      // source volume times the one-shot scale
-            public float pitch;
-            public bool mute;
             public bool oneShot;
             public float time;        // Time.time when asked
             public override string ToString() { return (oneShot ? "PlayOneShot " : "Play ") + (clip != null ? clip.name : "null") + " vol " + volume + " at " + time; }
         }
         public static readonly List<PlayRecord> playHistory = new List<PlayRecord>();
 
-        bool _playing, _paused;
+        bool _playing;
         float _start;           // game time at which the clip's position 0 is (position = (Time.time - _start) * |pitch|)
-        float _pendingTime;     // position set while not playing, used by the next Play
         float _oneShotEnd = -1f;
         int _ownerId;           // playback state belongs to this instance only (not to clones made by Instantiate)
 
         bool Mine()
         {
-            if (_ownerId != GetInstanceID()) { _ownerId = GetInstanceID(); _playing = _paused = false; _pendingTime = 0f; _oneShotEnd = -1f; }
+            if (_ownerId != GetInstanceID()) { _ownerId = GetInstanceID(); _playing = false; _oneShotEnd = -1f; }
             return true;
         }
 
@@ -69,7 +65,7 @@ namespace UnityEngine
             get
             {
                 Mine();
-                if (!_playing || _paused || clip == null) return false;
+                if (!_playing || clip == null) return false;
                 if (loop || Speed == 0f) return true;
                 return Position < clip.length;
             }
@@ -80,24 +76,21 @@ namespace UnityEngine
             get
             {
                 Mine();
-                if (_paused) return false;
                 return MainPlaying || Time.time < _oneShotEnd;
             }
         }
 
         void Record(AudioClip c, float vol, bool oneShot)
         {
-            playHistory.Add(new PlayRecord { source = this, clip = c, volume = vol, pitch = pitch, mute = mute, oneShot = oneShot, time = Time.time });
+            playHistory.Add(new PlayRecord { clip = c, volume = vol, oneShot = oneShot, time = Time.time });
         }
 
         void StartAt(float delaySeconds)
         {
             Mine();
             if (clip == null) { Debug.LogWarning("AudioSource.Play: no AudioClip set on " + name); return; }
-            float from = _pendingTime;
-            _pendingTime = 0f;
-            _playing = true; _paused = false;
-            _start = Time.time + delaySeconds - (Speed > 0f ? from / Speed : 0f);
+            _playing = true;
+            _start = Time.time + delaySeconds;
             Record(clip, volume, false);
         }
 
@@ -115,7 +108,7 @@ namespace UnityEngine
         public void Stop()
         {
             Mine();
-            _playing = false; _paused = false; _pendingTime = 0f; _oneShotEnd = -1f;
+            _playing = false; _oneShotEnd = -1f;
         }
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -22,8 +21,8 @@ namespace UnityEngine
     // Game time follows the host's frames (sum of the deltas), so runs are deterministic.
     public static class Time
     {
-        internal static double s_Time, s_Unscaled, s_FixedTime, s_LevelLoadTime;
-        internal static float s_DeltaTime, s_UnscaledDeltaTime;
+        internal static double s_Time, s_Unscaled, s_FixedTime;
+        internal static float s_DeltaTime;
         internal static bool s_InFixed;
         public static float time => (float)s_Time;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
@@ -34,7 +33,6 @@ namespace UnityEngine
 
         internal static void AdvanceInternal(float dt)
         {
-            s_UnscaledDeltaTime = dt;
             s_Unscaled += dt;
             s_DeltaTime = dt * timeScale;
             s_Time += s_DeltaTime;
@@ -42,8 +40,8 @@ namespace UnityEngine
         }
         internal static void ResetInternal()
         {
-            s_Time = s_Unscaled = s_FixedTime = s_LevelLoadTime = 0;
-            s_DeltaTime = s_UnscaledDeltaTime = 0f;
+            s_Time = s_Unscaled = s_FixedTime = 0;
+            s_DeltaTime = 0f;
             s_InFixed = false;
             frameCount = 0;
             timeScale = 1f;
@@ -70,32 +68,8 @@ namespace UnityEngine
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
 
-        public static SystemLanguage systemLanguage
-        {
-            get
-            {
-                var c = CultureInfo.CurrentUICulture;
-                switch (c.TwoLetterISOLanguageName)
-                {
-                    case "af": return SystemLanguage.Afrikaans; case "ar": return SystemLanguage.Arabic; case "eu": return SystemLanguage.Basque;
-                    case "be": return SystemLanguage.Belarusian; case "bg": return SystemLanguage.Bulgarian; case "ca": return SystemLanguage.Catalan;
-                    case "zh": return c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                    case "cs": return SystemLanguage.Czech; case "da": return SystemLanguage.Danish; case "nl": return SystemLanguage.Dutch;
-                    case "et": return SystemLanguage.Estonian; case "fo": return SystemLanguage.Faroese; case "fi": return SystemLanguage.Finnish;
-                    case "fr": return SystemLanguage.French; case "de": return SystemLanguage.German; case "el": return SystemLanguage.Greek;
-                    case "he": return SystemLanguage.Hebrew; case "hu": return SystemLanguage.Hungarian; case "is": return SystemLanguage.Icelandic;
-                    case "id": return SystemLanguage.Indonesian; case "it": return SystemLanguage.Italian; case "ja": return SystemLanguage.Japanese;
-                    case "ko": return SystemLanguage.Korean; case "lv": return SystemLanguage.Latvian; case "lt": return SystemLanguage.Lithuanian;
-                    case "nb": case "nn": case "no": return SystemLanguage.Norwegian; case "pl": return SystemLanguage.Polish;
-                    case "pt": return SystemLanguage.Portuguese; case "ro": return SystemLanguage.Romanian; case "ru": return SystemLanguage.Russian;
-                    case "sr": case "hr": case "bs": return SystemLanguage.SerboCroatian; case "sk": return SystemLanguage.Slovak;
-                    case "sl": return SystemLanguage.Slovenian; case "es": return SystemLanguage.Spanish; case "sv": return SystemLanguage.Swedish;
-                    case "th": return SystemLanguage.Thai; case "tr": return SystemLanguage.Turkish; case "uk": return SystemLanguage.Ukrainian;
-                    case "vi": return SystemLanguage.Vietnamese;
-                    default: return SystemLanguage.English;
-                }
-            }
-        }
+        // The one language of the game's Localization.txt.
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
 
         public static void OpenURL(string url) { EngineHost.lastOpenedURL = url; }
         public static void Quit()

@@ -21,9 +21,9 @@ namespace UnityEngine
 
         // ---------------- messages ----------------
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
-        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        internal const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        static bool IsCoreBase(Type t) => t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
+        internal static bool IsCoreBase(Type t) => t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
             || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(Transform);
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -354,7 +354,6 @@ namespace UnityEngine
                 if (!g.m_Destroyed && (object)g.m_Transform.m_Parent == null && !g.m_IsPrefabAsset && !g.m_Building && !g.m_DontDestroyOnLoad)
                     DestroyNow(g);
             Application.s_LoadedLevel = index;
-            Time.s_LevelLoadTime = Time.s_Time;
             if (EngineHost.s_Levels.TryGetValue(index, out var build) && build != null)
                 try { build(); } catch (Exception e) { Debug.LogException(e); }
             foreach (var g in s_Objects.ToArray())
@@ -521,10 +520,6 @@ namespace UnityEngine
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
         static readonly Dictionary<Type, bool> s_Plain = new Dictionary<Type, bool>();
         static readonly Dictionary<Type, bool> s_Deep = new Dictionary<Type, bool>();
-        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-        static bool IsCoreBase(Type t) => t == null || t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
-            || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(Transform);
 
         static FieldInfo[] FieldsOf(Type type, bool stopAtCore)
         {
@@ -532,7 +527,7 @@ namespace UnityEngine
             {
                 if (s_Fields.TryGetValue(type, out var fs)) return fs;
                 var l = new List<FieldInfo>();
-                for (var t = type; t != null && t != typeof(object) && !(stopAtCore && IsCoreBase(t)); t = t.BaseType) l.AddRange(t.GetFields(Declared));
+                for (var t = type; t != null && t != typeof(object) && !(stopAtCore && CoreLoop.IsCoreBase(t)); t = t.BaseType) l.AddRange(t.GetFields(CoreLoop.Declared));
                 return s_Fields[type] = l.ToArray();
             }
         }

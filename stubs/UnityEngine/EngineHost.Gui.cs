@@ -8,14 +8,11 @@ namespace UnityEngine
         // One control drawn by GUI / GUILayout. rect is in GUI coordinates of the screen (origin top-left, y down).
         public class GuiRecord
         {
-            public string kind;          // "Label", "Button", "Toggle", "Box", "DrawTexture", "TextField"
+            public string kind;          // "Label", "Button", "Toggle", "Box", "DrawTexture"
             public Rect rect;
             public string text;          // "" when none (DrawTexture: the texture's name)
             public Texture texture;      // the texture drawn or the content's image, else null
-            public string style;         // the style's name ("button", "box", "none" ...)
             public bool value;           // Button: it returned true (was clicked); Toggle: the value it returned
-            public bool clicked;         // Toggle: it was clicked in this pass
-            public ScaleMode scaleMode;  // DrawTexture
             public Vector2 center { get { return new Vector2(rect.x + rect.width * 0.5f, rect.y + rect.height * 0.5f); } }
             public override string ToString() { return kind + " " + rect + " \"" + text + "\"" + (texture != null ? " tex " + texture.name : ""); }
         }
@@ -24,7 +21,7 @@ namespace UnityEngine
         public static List<GuiRecord> Gui { get { return GUI.records; } }
 
         // A click at a GUI position (origin top-left, y down), delivered to the next OnGUI pass: the first
-        // GUI.Button / GUI.Toggle / GUILayout.Button / GUILayout.Toggle drawn there returns true / flips. One click per pass, in order.
+        // GUI.Button / GUI.Toggle / GUILayout.Button drawn there returns true / flips. One click per pass, in order.
         public static void QueueClick(Vector2 guiPosition) { GUI.pendingClicks.Enqueue(guiPosition); }
 
         // Same, at the center of a recorded control.

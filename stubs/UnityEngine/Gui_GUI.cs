@@ -18,16 +18,10 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public string name = "";
-        public float fixedWidth;      // used by GUILayout when > 0
-        public float fixedHeight;     // used by GUILayout when > 0
+        public static GUIStyle none { get { return new GUIStyle(); } }
 
-        public static GUIStyle none { get { return new GUIStyle { name = "none" }; } }
-
-        public GUIStyle() { }
-
-        // A style named by a string, as the engine looks it up in the current skin ("box", "button", "label" ...).
-        public static implicit operator GUIStyle(string str) { return new GUIStyle { name = str ?? "" }; }
+        // A style named by a string ("box", "button", "label" ...); nothing is drawn, so styles change nothing here.
+        public static implicit operator GUIStyle(string str) { return new GUIStyle(); }
     }
 
     public sealed class GUILayoutOption
@@ -100,9 +94,9 @@ namespace UnityEngine
         }
 
         // Records a control at an absolute (screen, top-left origin) rect.
-        internal static EngineHost.GuiRecord RecordAbs(string kind, Rect abs, string text, Texture texture, GUIStyle style)
+        internal static EngineHost.GuiRecord RecordAbs(string kind, Rect abs, string text, Texture texture)
         {
-            var rec = new EngineHost.GuiRecord { kind = kind, rect = abs, text = text ?? "", texture = texture, style = style != null ? style.name : "" };
+            var rec = new EngineHost.GuiRecord { kind = kind, rect = abs, text = text ?? "", texture = texture };
             records.Add(rec);
             return rec;
         }
@@ -119,17 +113,17 @@ namespace UnityEngine
             return false;
         }
 
-        internal static bool ButtonAbs(Rect abs, string text, Texture image, GUIStyle style)
+        internal static bool ButtonAbs(Rect abs, string text, Texture image)
         {
-            var rec = RecordAbs("Button", abs, text, image, style);
+            var rec = RecordAbs("Button", abs, text, image);
             rec.value = TakeClick(abs);
             return rec.value;
         }
 
-        internal static bool ToggleAbs(Rect abs, bool value, string text, Texture image, GUIStyle style)
+        internal static bool ToggleAbs(Rect abs, bool value, string text, Texture image)
         {
-            var rec = RecordAbs("Toggle", abs, text, image, style);
-            if (TakeClick(abs)) { value = !value; changed = true; rec.clicked = true; }
+            var rec = RecordAbs("Toggle", abs, text, image);
+            if (TakeClick(abs)) { value = !value; changed = true; }
             rec.value = value;
             return value;
         }
@@ -137,22 +131,21 @@ namespace UnityEngine
         static string T(GUIContent c) { return c != null ? c.text : ""; }
         static Texture I(GUIContent c) { return c != null ? c.image : null; }
 
-        public static void Label(Rect position, string text) { RecordAbs("Label", ToScreen(position), text, null, "label"); }
+        public static void Label(Rect position, string text) { RecordAbs("Label", ToScreen(position), text, null); }
 
-        public static void Box(Rect position, string text) { RecordAbs("Box", ToScreen(position), text, null, "box"); }
+        public static void Box(Rect position, string text) { RecordAbs("Box", ToScreen(position), text, null); }
 
-        public static bool Button(Rect position, string text) { return ButtonAbs(ToScreen(position), text, null, "button"); }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return ButtonAbs(ToScreen(position), T(content), I(content), style); }
+        public static bool Button(Rect position, string text) { return ButtonAbs(ToScreen(position), text, null); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return ButtonAbs(ToScreen(position), T(content), I(content)); }
 
-        public static bool Toggle(Rect position, bool value, string text) { return ToggleAbs(ToScreen(position), value, text, null, "toggle"); }
+        public static bool Toggle(Rect position, bool value, string text) { return ToggleAbs(ToScreen(position), value, text, null); }
 
         public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true, 0f); }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true, 0f); }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect)
         {
             if (image == null) { Debug.LogError("Argument null: GUI.DrawTexture needs a texture"); return; }
-            var rec = RecordAbs("DrawTexture", ToScreen(position), image.name, image, "");
-            rec.scaleMode = scaleMode;
+            RecordAbs("DrawTexture", ToScreen(position), image.name, image);
         }
     }
 
@@ -171,7 +164,6 @@ namespace UnityEngine
             public bool any;
             public bool isArea;          // BeginArea: not placed in the parent
             public bool isScroll;
-            public Vector2 scroll;
             public Vector2 Next() { return any ? (horizontal ? new Vector2(origin.x + x + Spacing, origin.y) : new Vector2(origin.x, origin.y + y + Spacing)) : new Vector2(origin.x + x, origin.y + y); }
             public void Commit(float w, float h)
             {
@@ -199,11 +191,9 @@ namespace UnityEngine
             }
         }
 
-        static Vector2 SizeFor(GUIStyle style, GUILayoutOption[] options, float available)
+        static Vector2 SizeFor(GUILayoutOption[] options, float available)
         {
             float w = DefaultWidth, h = DefaultHeight;
-            if (style != null && style.fixedWidth > 0f) w = style.fixedWidth;
-            if (style != null && style.fixedHeight > 0f) h = style.fixedHeight;
             float minW = 0f, maxW = float.MaxValue, minH = 0f, maxH = float.MaxValue;
             if (options != null)
                 foreach (var o in options)
@@ -226,12 +216,12 @@ namespace UnityEngine
             return new Vector2(w, h);
         }
 
-        static Rect Place(GUIStyle style, GUILayoutOption[] options)
+        static Rect Place(GUILayoutOption[] options)
         {
             Group g = Top;
             Vector2 p = g.Next();
             float avail = g.horizontal ? g.availableWidth - (p.x - g.origin.x) : g.availableWidth;
-            Vector2 s = SizeFor(style, options, avail);
+            Vector2 s = SizeFor(options, avail);
             g.Commit(s.x, s.y);
             return new Rect(p.x, p.y, s.x, s.y);
         }
@@ -258,14 +248,14 @@ namespace UnityEngine
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Kind.Width, width); }
 
         // --- controls ---
-        static void LabelAt(string kind, string text, Texture image, GUIStyle style, GUILayoutOption[] options)
+        static void LabelAt(string kind, string text, Texture image, GUILayoutOption[] options)
         {
-            GUI.RecordAbs(kind, Place(style, options), text, image, style);
+            GUI.RecordAbs(kind, Place(options), text, image);
         }
 
-        public static void Label(string text, params GUILayoutOption[] options) { LabelAt("Label", text, null, "label", options); }
+        public static void Label(string text, params GUILayoutOption[] options) { LabelAt("Label", text, null, options); }
 
-        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.ButtonAbs(Place("button", options), text, null, "button"); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.ButtonAbs(Place(options), text, null); }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) { BeginGroup(true, null, options); }
         public static void EndHorizontal() { EndGroup(true); }
@@ -273,11 +263,9 @@ namespace UnityEngine
         public static void EndVertical() { EndGroup(false); }
 
         // An area is a GUI group too: GUI.* rects inside it are relative to it.
-        public static void BeginArea(Rect screenRect) { BeginArea(screenRect, "", null, null); }
-        static void BeginArea(Rect screenRect, string text, Texture image, GUIStyle style)
+        public static void BeginArea(Rect screenRect)
         {
             Rect abs = GUI.ToScreen(screenRect);
-            if (!string.IsNullOrEmpty(text) || image != null) GUI.RecordAbs("Box", abs, text, image, style);
             GUI.PushOrigin(new Vector2(abs.x, abs.y));
             stack.Add(new Group { origin = new Vector2(abs.x, abs.y), availableWidth = abs.width, isArea = true });
         }
@@ -298,7 +286,7 @@ namespace UnityEngine
             Group parent = Top;
             Vector2 p = parent.Next();
             float avail = parent.horizontal ? parent.availableWidth - (p.x - parent.origin.x) : parent.availableWidth;
-            stack.Add(new Group { origin = p - scrollPosition, availableWidth = avail, isScroll = true, scroll = scrollPosition });
+            stack.Add(new Group { origin = p - scrollPosition, availableWidth = avail, isScroll = true });
             return scrollPosition;
         }
         public static void EndScrollView()

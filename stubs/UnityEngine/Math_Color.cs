@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): math types Color and Color32. Not the engine; only what the project's scripts and the stand-in need.
+// Stand-in for UnityEngine (Unity engine): math type Color. Not the engine; only what the project's scripts and the stand-in need.
 using System;
 using System.Globalization;
 

@@ -1,9 +1,8 @@
 // Stand-in for UnityEngine (Unity engine): math type Random. Not the engine; only what the project's scripts and the stand-in need.
-using System;
 
 namespace UnityEngine
 {
-    // Backed by System.Random; the host can reseed it with InitState for repeatable runs.
+    // Backed by System.Random.
     public static class Random
     {
         static System.Random s_Rng = new System.Random();

@@ -13,8 +13,6 @@ namespace UnityEngine
     public class WWWForm
     {
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
-        readonly List<(string field, byte[] data, string fileName, string mimeType)> files = new List<(string, byte[], string, string)>();
-        readonly string boundary = "----StandInFormBoundary" + Guid.NewGuid().ToString("N").Substring(0, 16);
 
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 
@@ -23,41 +21,23 @@ namespace UnityEngine
             get
             {
                 var h = new Dictionary<string, string>();
-                h["Content-Type"] = files.Count == 0 ? "application/x-www-form-urlencoded" : "multipart/form-data; boundary=\"" + boundary + "\"";
+                h["Content-Type"] = "application/x-www-form-urlencoded";
                 return h;
             }
         }
 
-        // url-encoded fields, or multipart/form-data when binary data was added (as the engine does).
+        // url-encoded fields.
         public byte[] data
         {
             get
             {
-                if (files.Count == 0)
-                {
-                    var sb = new StringBuilder();
-                    foreach (var kv in fields)
-                    {
-                        if (sb.Length > 0) sb.Append('&');
-                        sb.Append(WebUtility.UrlEncode(kv.Key)).Append('=').Append(WebUtility.UrlEncode(kv.Value));
-                    }
-                    return Encoding.UTF8.GetBytes(sb.ToString());
-                }
-                var ms = new MemoryStream();
-                void W(string s) { var b = Encoding.UTF8.GetBytes(s); ms.Write(b, 0, b.Length); }
+                var sb = new StringBuilder();
                 foreach (var kv in fields)
                 {
-                    W("--" + boundary + "\r\nContent-Type: text/plain; charset=\"utf-8\"\r\nContent-disposition: form-data; name=\"" + kv.Key + "\"\r\n\r\n");
-                    W(kv.Value + "\r\n");
+                    if (sb.Length > 0) sb.Append('&');
+                    sb.Append(WebUtility.UrlEncode(kv.Key)).Append('=').Append(WebUtility.UrlEncode(kv.Value));
                 }
-                foreach (var f in files)
-                {
-                    W("--" + boundary + "\r\nContent-Type: " + f.mimeType + "\r\nContent-disposition: form-data; name=\"" + f.field + "\"; filename=\"" + f.fileName + "\"\r\n\r\n");
-                    ms.Write(f.data, 0, f.data.Length);
-                    W("\r\n");
-                }
-                W("--" + boundary + "--\r\n");
-                return ms.ToArray();
+                return Encoding.UTF8.GetBytes(sb.ToString());
             }
         }
     }
@@ -70,9 +50,7 @@ namespace UnityEngine
         volatile bool _done;
         string _error;
         byte[] _bytes = new byte[0];
-        Dictionary<string, string> _responseHeaders = new Dictionary<string, string>();
         Texture2D _texture;
-        bool _disposed;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, form != null ? form.headers : null) { }
@@ -134,11 +112,6 @@ namespace UnityEngine
                 using (HttpResponseMessage resp = await ClientFor(uri).SendAsync(req).ConfigureAwait(false))
                 {
                     byte[] body = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    var rh = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in resp.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    foreach (var h in resp.Content.Headers) rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    rh["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    _responseHeaders = rh;
                     int code = (int)resp.StatusCode;
                     Finish(body, code >= 200 && code < 300 ? null : code + " " + resp.ReasonPhrase);
                 }
@@ -185,6 +158,6 @@ namespace UnityEngine
             if (!tex.LoadImage(_bytes)) Debug.LogError("LoadImageIntoTexture: the data is not a PNG or JPEG image (" + _url + ")");
         }
 
-        public void Dispose() { _disposed = true; }
+        public void Dispose() { }
     }
 }

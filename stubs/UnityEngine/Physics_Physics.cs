@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Rigidbody, Collider, BoxCollider, SphereCollider, Physics, RaycastHit. Not the engine; no simulation, real ray tests against the colliders in the scene.
+// Stand-in for UnityEngine (Unity engine): Rigidbody, Collider, BoxCollider, Physics, RaycastHit. Not the engine; no simulation, real ray tests against the colliders in the scene.
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine (Unity engine): AnimationClip, AnimationEvent. Not the engine; plain state, no curves are played.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

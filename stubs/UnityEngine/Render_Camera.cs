@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine (Unity engine): Camera. Not the engine; real projection maths from the camera's transform, no drawing.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

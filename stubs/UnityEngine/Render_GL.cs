@@ -11,8 +11,8 @@ namespace UnityEngine
         public const int LINES = 1;
         public const int LINE_STRIP = 2;
 
-        // One recorded GL call. op: "Begin", "End", "Vertex", "Color", "TexCoord", "PushMatrix", "PopMatrix",
-        // "LoadOrtho", "LoadIdentity", "LoadPixelMatrix", "MultMatrix", "Clear"; mode for Begin; vector for Vertex/TexCoord; color for Color.
+        // One recorded GL call. op: "Begin", "End", "Vertex", "Color", "PushMatrix", "PopMatrix",
+        // "LoadOrtho"; mode for Begin; vector for Vertex; color for Color.
         public struct Command
         {
             public string op;
@@ -24,7 +24,7 @@ namespace UnityEngine
                 switch (op)
                 {
                     case "Begin": return "Begin " + ModeName(mode);
-                    case "Vertex": case "TexCoord": return op + " " + vector;
+                    case "Vertex": return op + " " + vector;
                     case "Color": return "Color " + color;
                     default: return op;
                 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Material, Shader, Texture, Texture2D and their enums. Not the engine; plain state, image sizes read from PNG/JPEG headers, no pixels drawn.
+// Stand-in for UnityEngine (Unity engine): Material, Shader, Texture, Texture2D, TextureFormat. Not the engine; plain state, image sizes read from PNG/JPEG headers, no pixels drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -87,14 +87,12 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public TextureFormat format = TextureFormat.RGBA32;
-        public bool mipmap;
         byte[] pngBytes;          // the PNG last loaded, kept while the size is unchanged
-        int applyCount;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
-            _width = width; _height = height; this.format = format; this.mipmap = mipmap;
+            _width = width; _height = height; this.format = format;
         }
 
         // Reads the size from PNG (IHDR) or JPEG (SOFn) bytes. Bad data: false and an 8x8 texture, as in the engine.
@@ -117,7 +115,7 @@ namespace UnityEngine
             return false;
         }
 
-        public void Apply() { applyCount++; }
+        public void Apply() { }
 
         public override int width { get { return _width; } set { throw new Exception("Texture2D.width can't be set; use Resize"); } }
         public override int height { get { return _height; } set { throw new Exception("Texture2D.height can't be set; use Resize"); } }

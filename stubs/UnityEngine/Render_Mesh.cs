@@ -8,9 +8,6 @@ namespace UnityEngine
         Vector3[] _vertices = new Vector3[0];
         Vector3[] _normals = new Vector3[0];
         Vector2[] _uv = new Vector2[0];
-        Vector2[] _uv2 = new Vector2[0];
-        Color[] _colors = new Color[0];
-        Vector4[] _tangents = new Vector4[0];
         int[] _triangles = new int[0];
         public Bounds bounds;
 
@@ -45,9 +42,6 @@ namespace UnityEngine
                     // other channels no longer match: the engine drops them
                     if (_normals.Length != v.Length) _normals = new Vector3[0];
                     if (_uv.Length != v.Length) _uv = new Vector2[0];
-                    if (_uv2.Length != v.Length) _uv2 = new Vector2[0];
-                    if (_colors.Length != v.Length) _colors = new Color[0];
-                    if (_tangents.Length != v.Length) _tangents = new Vector4[0];
                 }
                 _vertices = v;
             }
@@ -80,8 +74,8 @@ namespace UnityEngine
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)
         {
-            _vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _uv2 = new Vector2[0];
-            _colors = new Color[0]; _tangents = new Vector4[0]; _triangles = new int[0];
+            _vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0];
+            _triangles = new int[0];
             bounds = new Bounds(Vector3.zero, Vector3.zero);
         }
 
@@ -113,8 +107,8 @@ namespace UnityEngine
         {
             var m = new Mesh();
             m.name = name + " Instance";
-            m._vertices = Copy(_vertices); m._normals = Copy(_normals); m._uv = Copy(_uv); m._uv2 = Copy(_uv2);
-            m._colors = Copy(_colors); m._tangents = Copy(_tangents); m._triangles = Copy(_triangles);
+            m._vertices = Copy(_vertices); m._normals = Copy(_normals); m._uv = Copy(_uv);
+            m._triangles = Copy(_triangles);
             m.bounds = bounds;
             return m;
         }
