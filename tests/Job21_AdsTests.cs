@@ -102,7 +102,8 @@ public class Job21_AdsTests : ServerTest
 		EngineHost.RunFrame();
 		Assert.StartsWith("http://" + StandInServer.AdsHost + StandInServer.LandingPath + "?Ad=", EngineHost.lastOpenedURL);
 		Assert.True(RunUntil(() => server.RequestsWithAction("CLICK").Count > 0));
-		Assert.Equal(("TORSALIX", "Menu_Banner"), (server.RequestsWithAction("CLICK")[0].Query["AdNetwork"], server.RequestsWithAction("CLICK")[0].Query["Pid"]));
+		RecordedRequest click = server.RequestsWithAction("CLICK")[0];
+		Assert.Equal(("TORSALIX", "Menu_Banner"), (click.Query["AdNetwork"], click.Query["Pid"]));
 
 		server.AdDisplayTime = 2f;
 		Launch();

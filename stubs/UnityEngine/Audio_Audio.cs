@@ -50,10 +50,9 @@ namespace UnityEngine
         float _oneShotEnd = -1f;
         int _ownerId;           // playback state belongs to this instance only (not to clones made by Instantiate)
 
-        bool Mine()
+        void Mine()
         {
             if (_ownerId != GetInstanceID()) { _ownerId = GetInstanceID(); _playing = false; _oneShotEnd = -1f; }
-            return true;
         }
 
         float Speed { get { return Mathf.Abs(pitch); } }
@@ -85,16 +84,14 @@ namespace UnityEngine
             playHistory.Add(new PlayRecord { clip = c, volume = vol, oneShot = oneShot, time = Time.time });
         }
 
-        void StartAt(float delaySeconds)
+        public void Play()
         {
             Mine();
             if (clip == null) { Debug.LogWarning("AudioSource.Play: no AudioClip set on " + name); return; }
             _playing = true;
-            _start = Time.time + delaySeconds;
+            _start = Time.time;
             Record(clip, volume, false);
         }
-
-        public void Play() { StartAt(0f); }
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {

@@ -120,14 +120,6 @@ namespace UnityEngine
             return rec.value;
         }
 
-        internal static bool ToggleAbs(Rect abs, bool value, string text, Texture image)
-        {
-            var rec = RecordAbs("Toggle", abs, text, image);
-            if (TakeClick(abs)) { value = !value; changed = true; }
-            rec.value = value;
-            return value;
-        }
-
         static string T(GUIContent c) { return c != null ? c.text : ""; }
         static Texture I(GUIContent c) { return c != null ? c.image : null; }
 
@@ -138,7 +130,14 @@ namespace UnityEngine
         public static bool Button(Rect position, string text) { return ButtonAbs(ToScreen(position), text, null); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style) { return ButtonAbs(ToScreen(position), T(content), I(content)); }
 
-        public static bool Toggle(Rect position, bool value, string text) { return ToggleAbs(ToScreen(position), value, text, null); }
+        public static bool Toggle(Rect position, bool value, string text)
+        {
+            Rect abs = ToScreen(position);
+            var rec = RecordAbs("Toggle", abs, text, null);
+            if (TakeClick(abs)) { value = !value; changed = true; }
+            rec.value = value;
+            return value;
+        }
 
         public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true, 0f); }
         public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true, 0f); }
@@ -248,12 +247,7 @@ namespace UnityEngine
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Kind.Width, width); }
 
         // --- controls ---
-        static void LabelAt(string kind, string text, Texture image, GUILayoutOption[] options)
-        {
-            GUI.RecordAbs(kind, Place(options), text, image);
-        }
-
-        public static void Label(string text, params GUILayoutOption[] options) { LabelAt("Label", text, null, options); }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.RecordAbs("Label", Place(options), text, null); }
 
         public static bool Button(string text, params GUILayoutOption[] options) { return GUI.ButtonAbs(Place(options), text, null); }
 

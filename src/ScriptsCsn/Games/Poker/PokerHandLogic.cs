@@ -183,9 +183,13 @@ public class PokerHandLogic {
 						if(validColorsForStraightFlush.Count <= 0) {
 							highestStraightFlushIndex = cardValueIndex;
 							validColorsForStraightFlush = (from card in cardsAvailableForHand where (card.value == indexedCardValues[cardValueIndex]) group card by card.color into colorGroup select colorGroup.First().color).ToList();
-							while(highestStraightFlushIndex+1 < indexedCardValues.Length && validColorsForStraightFlush.Intersect(from card in cardsAvailableForHand where (card.value == indexedCardValues[highestStraightFlushIndex+1]) select card.color).Any()) {
+							while(highestStraightFlushIndex+1 < indexedCardValues.Length) {
+								List<CardLogic.CardColor> upperColors = validColorsForStraightFlush.Intersect(from card in cardsAvailableForHand where (card.value == indexedCardValues[highestStraightFlushIndex+1]) select card.color).ToList();
+								if(upperColors.Count <= 0) {
+									break;
+								}
 								highestStraightFlushIndex++;
-								validColorsForStraightFlush = validColorsForStraightFlush.Intersect(from card in cardsAvailableForHand where (card.value == indexedCardValues[highestStraightFlushIndex]) select card.color).ToList();
+								validColorsForStraightFlush = upperColors;
 							}
 						}
 					}
