@@ -46,6 +46,7 @@ public class Job11_EventTrackingTests : ServerTest
 		IReadOnlyList<RecordedRequest> events = WaitForEvents(3);
 		RecordedRequest launch = Event(events, GameEventTracking.applicationLaunchEventName);
 		Assert.Equal(StandInServer.TrackingHost, launch.Host);
+		Assert.StartsWith("https://", launch.Url);
 		Assert.Equal(StandInServer.TrackingPath, launch.Path);
 		Assert.Equal("LOG_EVENT", launch.Query["Action"]);
 		Assert.Equal(new Dictionary<string, string>

@@ -183,6 +183,25 @@ public class Job21_AdsTests : ServerTest
 		Assert.Equal(0, failed);
 	}
 
+	[Fact]
+	public void FailedInterstitialAskedAgainFallsBackToTheNextInTheCascade()
+	{
+		PlayerPrefs.SetString(CascadeKey, "TORSALIX,ADMOB");
+		server.PubError = "NO_AD";
+		BuildAds();
+		GameObject go = Inactive("Pause");
+		go.AddComponent<AdIntersticiel>().adPlacementName = "Pause";
+		go.SetActive(true);
+		Assert.True(RunUntil(() => failed > 0));
+		int pubs = server.RequestsWithAction("PUB").Count;
+
+		go.SetActive(false);
+		go.SetActive(true);
+		Assert.True(RunUntil(() => AdmobAd.Instance().interstitialShowing));
+		Assert.Equal(pubs, server.RequestsWithAction("PUB").Count);
+		Assert.Equal(1, failed);
+	}
+
 	[Theory]
 	[InlineData("noInternet")]
 	[InlineData("noMorePubs")]

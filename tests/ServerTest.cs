@@ -10,6 +10,11 @@ public abstract class ServerTest : EngineTest
 	protected readonly StandInServer server = new StandInServer(0);
 	readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
 
+	static ServerTest()
+	{
+		EngineHost.trustedCertificates.Add(StandInServer.Certificate);
+	}
+
 	protected ServerTest()
 	{
 		server.Start();

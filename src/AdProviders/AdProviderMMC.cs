@@ -431,9 +431,10 @@ public class AdProviderMMC : IAdProvider
 		{
 			byte[] pngBytes = texture.EncodeToPNG();
 			
-			FileStream file = new FileStream( cachedFileFullPath( origFilename ), FileMode.Create );
-			file.Write( pngBytes, 0, pngBytes.Length );
-			file.Close();
+			using ( FileStream file = new FileStream( cachedFileFullPath( origFilename ), FileMode.Create ) )
+			{
+				file.Write( pngBytes, 0, pngBytes.Length );
+			}
 		}
 	}
 	

@@ -1,12 +1,18 @@
 // Stand-in for the ad server (www.ads-server.example) and the tracking server (www.tracking-service.example): a small HTTP server, reached as an HTTP proxy, on loopback only.
+// An https request comes as a CONNECT tunnel, which ends here in TLS with the stand-in's own self-signed certificate (the host makes its client trust it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security;
+using System.Security.Authentication;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -15,7 +21,7 @@ namespace AdServer
     public sealed class RecordedRequest
     {
         public string Method { get; init; }
-        public string Url { get; init; }                 // absolute URL, e.g. http://www.ads-server.example/ads/?Action=PUB&...
+        public string Url { get; init; }                 // absolute URL, e.g. http://www.ads-server.example/ads/?Action=PUB&... (https:// when it came through TLS)
         public string Host { get; init; }
         public string Path { get; init; }
         public IReadOnlyDictionary<string, string> Query { get; init; }
@@ -56,6 +62,19 @@ namespace AdServer
         public Action<RecordedRequest> OnRequest { get; set; }
 
         public static readonly byte[] CreativePng = Png.Solid(CreativeWidth, CreativeHeight, 0x20, 0x80, 0xE0);
+        public static readonly X509Certificate2 Certificate = CreateCertificate();
+
+        static X509Certificate2 CreateCertificate()
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=" + TrackingHost, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddDnsName(TrackingHost);
+            names.AddDnsName(AdsHost);
+            request.CertificateExtensions.Add(names.Build());
+            using var cert = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddYears(1));
+            return X509CertificateLoader.LoadPkcs12(cert.Export(X509ContentType.Pfx), null);
+        }
 
         public StandInServer(int port = 0)
         {
@@ -107,22 +126,32 @@ namespace AdServer
                 try
                 {
                     client.ReceiveTimeout = 10000;
-                    var stream = client.GetStream();
+                    Stream stream = client.GetStream();
                     var req = Http.ReadRequest(stream);
+                    bool secure = req != null && req.Method == "CONNECT";
+                    if (secure)
+                    {
+                        stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection Established\r\n\r\n"));
+                        var tls = new SslStream(stream);
+                        tls.AuthenticateAsServer(Certificate);
+                        stream = tls;
+                        req = Http.ReadRequest(stream);
+                    }
                     if (req == null) return;
-                    var resp = Answer(req, out var recorded);
+                    var resp = Answer(req, secure, out var recorded);
                     recorded.Status = resp.Status;
                     lock (gate) requests.Add(recorded);   // recorded before the answer leaves, so a client that has its answer sees it
                     OnRequest?.Invoke(recorded);
                     Http.WriteResponse(stream, resp);
                 }
                 catch (IOException) { }
+                catch (AuthenticationException) { }
                 catch (SocketException) { }
                 catch (ObjectDisposedException) { }
             }
         }
 
-        Http.Response Answer(Http.Request req, out RecordedRequest recorded)
+        Http.Response Answer(Http.Request req, bool secure, out RecordedRequest recorded)
         {
             string host, pathAndQuery;
             if (req.Target.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
@@ -144,7 +173,7 @@ namespace AdServer
             recorded = new RecordedRequest
             {
                 Method = req.Method, Host = host, Path = path,
-                Url = "http://" + host + pathAndQuery, Query = query, Form = form,
+                Url = (secure ? "https://" : "http://") + host + pathAndQuery, Query = query, Form = form,
             };
 
             bool local = host == "127.0.0.1" || host == "localhost";

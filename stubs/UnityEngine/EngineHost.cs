@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 
 namespace UnityEngine
 {
@@ -89,6 +90,8 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.Unknown;
         public static bool supportsGyroscope { get; set; }
+        // Certificates the device trusts besides the system's (a host installs its stand-in server's here); kept across Reset.
+        public static X509Certificate2Collection trustedCertificates { get; } = new X509Certificate2Collection();
 
         public static void SetScreenSize(int width, int height) { Screen.s_Width = width; Screen.s_Height = height; }
         public static void SetGyro(Quaternion attitude, Vector3 gravity, Vector3 userAcceleration)

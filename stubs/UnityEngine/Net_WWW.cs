@@ -1,10 +1,12 @@
-// Stand-in for UnityEngine (Unity engine): WWW and WWWForm. Not the engine; real HTTP with HttpClient in the background, honouring the http_proxy / https_proxy environment variables.
+// Stand-in for UnityEngine (Unity engine): WWW and WWWForm. Not the engine; real HTTP with HttpClient in the background, honouring the http_proxy / https_proxy environment variables and the certificates the host installed (EngineHost.trustedCertificates).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -79,6 +81,8 @@ namespace UnityEngine
             return clients.GetOrAdd(proxy, p =>
             {
                 var handler = new HttpClientHandler { AllowAutoRedirect = true };
+                handler.ServerCertificateCustomValidationCallback = (m, cert, chain, errors) => errors == SslPolicyErrors.None
+                    || (errors == SslPolicyErrors.RemoteCertificateChainErrors && EngineHost.trustedCertificates.Find(X509FindType.FindByThumbprint, cert.Thumbprint, false).Count > 0);
                 if (p.Length > 0)
                 {
                     string pu = p.Contains("://") ? p : "http://" + p;

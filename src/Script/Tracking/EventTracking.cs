@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class EventTracking {
 
-	public 	const	string	trackingURL = "http://www.tracking-service.example/connecteurs/api.asp?Action=LOG_EVENT";
+	public 	const	string	trackingURL = "https://www.tracking-service.example/connecteurs/api.asp?Action=LOG_EVENT";
 
 	public 	static	void 	Track		(string eventName, params KeyValuePair<string, string>[] parameters)
 	{

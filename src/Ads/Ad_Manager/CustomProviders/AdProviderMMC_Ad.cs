@@ -59,7 +59,7 @@ public class AdProviderMMC_Ad : MonoBehaviour_CustomBase {
 		Rect partialDisplayRect = rectDisplay;
 		if ( transitionScale != 1f )
 		{
-			partialDisplayRect = GetPartialRect( partialDisplayRect, transitionScale );
+			partialDisplayRect = GetPartialRect( partialDisplayRect, 1f - transitionScale );
 		}
 			
 		GUI.DrawTexture(partialDisplayRect, adTexture, ScaleMode.ScaleToFit );
@@ -213,7 +213,8 @@ public class AdProviderMMC_Ad : MonoBehaviour_CustomBase {
 		{
 			AdManager.DebugLog( "Ad request NO ERROR: " + xmlRequest.text, this, AdManager.DebugType.LOG );
 			XmlDocument xmlDoc = new XmlDocument();
-			xmlDoc.LoadXml(xmlRequest.text);
+			try { xmlDoc.LoadXml(xmlRequest.text); }
+			catch (XmlException) { LoadFailed(); return; }
 			
 			if (xmlDoc != null)
 			{

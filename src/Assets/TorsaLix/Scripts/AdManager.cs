@@ -392,6 +392,7 @@ public class AdManager : MonoBehaviour_CustomBase
 						}
 					}
 				}
+				wwwMain.Dispose();
 			}
 			else
 			{
@@ -633,6 +634,7 @@ public class AdManager : MonoBehaviour_CustomBase
 			else
 			{
 				DebugLog("Ad provider " + currentProviderType.ToString() + " failed at Time.realtimeSinceStartup : " + Time.realtimeSinceStartup.ToString(), null, DebugType.LOG);
+				adProviderIndex ++;
 			}
 
 			if (OnAdDisplayFail != null)
