@@ -12,9 +12,9 @@ public class Job05_SliderInputTests : EngineTest
 		return slider;
 	}
 
-	static Touch Finger(float x, float y, TouchPhase phase, float dx = 0f, float dy = 0f, float dt = 0f)
+	static Touch Finger(float x, float y, TouchPhase phase, float dx = 0f, float dy = 0f, float dt = 0f, int id = 0)
 	{
-		return new Touch { position = new Vector2(x, y), phase = phase, deltaPosition = new Vector2(dx, dy), deltaTime = dt };
+		return new Touch { position = new Vector2(x, y), phase = phase, deltaPosition = new Vector2(dx, dy), deltaTime = dt, fingerId = id };
 	}
 
 	// The frame a game manager reads the slider in (WallBreaker_GameModeManager.Update calls UpdateDeltaInputs).
@@ -57,11 +57,18 @@ public class Job05_SliderInputTests : EngineTest
 	{
 		ScreenBorderSliderInput slider = Slider<ScreenBorderSliderInput>(s => { s.borderSize = new Vector2(0.1f, 0.1f); s.relyOnInputTouchValue = true; });
 
-		Frame(slider, Finger(512f, 384f, TouchPhase.Began), Finger(1000f, 300f, TouchPhase.Began));
+		Frame(slider, Finger(512f, 384f, TouchPhase.Began), Finger(1000f, 300f, TouchPhase.Began, id: 1));
 		Assert.Equal(new Vector2(1000f, 300f), slider.cursorPosition);
-		Frame(slider, Finger(512f, 384f, TouchPhase.Moved, 50f, 50f), Finger(1000f, 312f, TouchPhase.Moved, 0f, 12f, 0.05f));
+		Frame(slider, Finger(512f, 384f, TouchPhase.Moved, 50f, 50f), Finger(1000f, 312f, TouchPhase.Moved, 0f, 12f, 0.05f, 1));
 		Assert.Equal(12f, slider.deltaSliderValue, 3);
 		Assert.Equal(0.05f, slider.deltaTime, 5);
+
+		// The first finger lifts: the touches shrink to the followed one, still followed.
+		Frame(slider, Finger(512f, 384f, TouchPhase.Ended), Finger(1000f, 320f, TouchPhase.Moved, 0f, 8f, 0.05f, 1));
+		Frame(slider, Finger(1000f, 330f, TouchPhase.Moved, 0f, 10f, 0.05f, 1));
+		Assert.True(slider.hasInput);
+		Assert.Equal(new Vector2(1000f, 330f), slider.cursorPosition);
+		Assert.Equal(10f, slider.deltaSliderValue, 3);
 	}
 
 	// Screen 1024x768, borders of 10%: 102 px left/right, 77 px bottom/top. Counter-clockwise drags are positive.
@@ -136,6 +143,19 @@ public class Job05_SliderInputTests : EngineTest
 		Frame(slider, new Touch { position = OnScreen(1.5f, 0f), phase = TouchPhase.Moved });
 		Assert.Equal(-Mathf.PI / 2f * 76.8f * 1.5f, slider.deltaSliderValue, 1);
 		Assert.Equal(0f, slider.GetDeltaSliderValueForInputs(OnScreen(1.5f, 0f), Vector2.zero));
+	}
+
+	[Fact]
+	public void CircularSlider_ArcInPixelsIsTakenAtTheDepthOfTheCircleCenter()
+	{
+		Camera camera = TopCamera();
+		camera.orthographic = false;
+		GameObject center = new GameObject("center");
+		center.transform.position = new Vector3(0f, 5f, 0f);
+		CircularSliderInput slider = Slider<CircularSliderInput>(s => s.centerOfInputCircle = center.transform);
+		float pixels = 384f / (5f * Mathf.Tan(30f * Mathf.Deg2Rad));   // a world unit 5 below the camera (field of view 60)
+		Vector2 from = new Vector2(512f + 1.5f * pixels, 384f), to = new Vector2(512f, 384f + 1.5f * pixels);
+		Assert.Equal(Mathf.PI / 2f * pixels * 2f, slider.GetDeltaSliderValueForInputs(to, to - from), 1);
 	}
 
 	[Theory]

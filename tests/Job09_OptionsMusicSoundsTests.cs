@@ -194,7 +194,7 @@ public class Job09_OptionsMusicSoundsTests : EngineTest
 		Assert.Equal(0, selection.musicIndex);
 		Assert.Same(m[0].audioClip, auto.currentMusic.audioSource.clip);
 		Assert.True(auto.currentMusic.audioSource.isPlaying);
-		Assert.Single(EngineHost.Errors); // Awake runs Init before the getter hands the sources over, as in the engine
+		AssertNoErrors();
 	}
 
 	[Theory]

@@ -65,7 +65,7 @@ public class Job10_SavedCountersTests : EngineTest
 		Assert.Equal(400f, PlayerPrefs.GetFloat(CasinoCreditsManager.CASINO_CREDITS_BEST));
 
 		Assert.True(currency.HasSomeCharges());
-		Assert.Equal(14, currency.GetSecondsToNextCharge());
+		Assert.Equal(15, currency.GetSecondsToNextCharge());
 		Assert.Equal("00:15", currency.GetTimeStringToNextCharge());
 		Assert.Equal(2, currency.ConsumeAllCharges());
 		Assert.False(currency.HasSomeCharges());

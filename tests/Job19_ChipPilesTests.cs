@@ -33,6 +33,9 @@ public class Job19_ChipPilesTests : EngineTest
 		EngineHost.RunFrame();
 
 		List<Chip> chips = Chips(100, 25, 5, 1);
+		pile.SpawnPileOfChips(PileOfChips.CreatePileComposition(6, chips));   // straight on the fresh pile
+		Assert.True(pile.HasChipsSpawned());
+		Assert.Equal(2, pileGo.transform.childCount);
 		pile.CreatePileOfChips(137, chips);
 		Assert.True(pile.HasChipsSpawned());
 		Assert.Equal(6, pileGo.transform.childCount);

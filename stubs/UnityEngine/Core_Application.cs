@@ -54,6 +54,7 @@ namespace UnityEngine
         internal static int s_LoadedLevel;
         public static int loadedLevel => s_LoadedLevel;
         public static int levelCount => EngineHost.levelCount;
+        public static bool isPlaying => true;   // no edit mode here
         public static void LoadLevel(int index) => CoreLoop.LoadLevel(index, null);
         public static AsyncOperation LoadLevelAsync(int index)
         {

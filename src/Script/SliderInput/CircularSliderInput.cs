@@ -27,13 +27,13 @@ public class CircularSliderInput : SliderInput {
 
 		if (deltaPosition != Vector2.zero) {
 			Vector3 centerUsed = Vector3.zero;
-			float distanceBetweenScreenPixelSimulation = Vector3.Distance (cameraUsed.WorldToScreenPoint (centerUsed), cameraUsed.WorldToScreenPoint (centerUsed + cameraUsed.transform.TransformDirection (Vector3.right)));
 
 			if (centerOfInputCircle != null) {
 				centerUsed = centerOfInputCircle.position;
 			} else {
 				centerUsed = Vector3.zero;
 			}
+			float distanceBetweenScreenPixelSimulation = Vector3.Distance (cameraUsed.WorldToScreenPoint (centerUsed), cameraUsed.WorldToScreenPoint (centerUsed + cameraUsed.transform.TransformDirection (Vector3.right)));
 
 			float 	depthOfScreenUsed = cameraUsed.WorldToScreenPoint (centerUsed).z;
 			Vector3 oldPositionWS = cameraUsed.ScreenToWorldPoint (new Vector3 (position.x - deltaPosition.x, position.y - deltaPosition.y, depthOfScreenUsed));

@@ -39,6 +39,7 @@ public class SliderInput : MonoBehaviour {
 	protected float		lastInputTime;
 	protected float 	lastTimeUsed = -100f;
 	protected int		touchIndex = -1;
+	protected int		touchFingerId;
 
 	public void UpdateDeltaInputs()
 	{
@@ -51,11 +52,15 @@ public class SliderInput : MonoBehaviour {
 			hasInput = false;
 
 			if (Input.touchCount > 0) {
+				if (touchIndex >= 0) {
+					touchIndex = System.Array.FindIndex (Input.touches, t => t.fingerId == touchFingerId);
+				}
 				for(int i = 0; (touchIndex < 0) && i < Input.touchCount; i++)
 				{
 					if(IsInInputZone (Input.touches [i].position))
 					{
 						touchIndex = i;
+						touchFingerId = Input.touches [i].fingerId;
 					}
 				}
 			} else

@@ -122,8 +122,8 @@ public class AnimatedMeshCard : MonoBehaviour_CustomBase
 	/// </summary>
 	public void StopAnimation ()
 	{
-		tweenPosition.enabled = false;
-		tweenRotation.enabled = false;
+		if (tweenPosition != null) tweenPosition.enabled = false;
+		if (tweenRotation != null) tweenRotation.enabled = false;
 	}
 
 	protected float GetUvX(CardLogic.CardValue cardValue)

@@ -193,7 +193,6 @@ public class WallBreaker_GameModeManager : MonoBehaviour_CustomBase, IBallAndBri
 				} else {
 					MainMusicManager.manager.DecreaseTemporarilyVolume();
 				}
-				MainMusicManager.manager.RestoreVolume();
 			}
 
 			// update delegate

@@ -60,7 +60,7 @@ public class ScreenOrientationKeeper : MonoBehaviour_CustomBase {
     {
         if (shouldForceScreenOrientation)
         {
-            switch(Input.deviceOrientation)
+            switch(lastDeviceOrientationUsed)
             {
             case DeviceOrientation.Unknown:
                 // Do nothing

@@ -7,7 +7,7 @@ public class PileOfChips : MonoBehaviour_CustomBase {
 	public float chipHeight = 0.115f;
 	public float angleVariation = 30f;
 	
-    protected List<GameObject> chipsInPile;
+    protected List<GameObject> chipsInPile = new List<GameObject>();
 
 
 

@@ -60,6 +60,7 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 			if (_manager==null)
 			{
 				GameObject newManagerGameObject = new GameObject("MainMusicManager (AutoInstantiated)");
+				newManagerGameObject.SetActive(false);
 				AudioSource newManagerGameObjectAudioSource = newManagerGameObject.AddComponent<AudioSource>();
 				newManagerGameObjectAudioSource.loop = true;
 				AudioSource newManagerGameObjectAudioSource2 = newManagerGameObject.AddComponent<AudioSource>();
@@ -68,6 +69,7 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 				MainMusicManager newManager = newManagerGameObject.AddComponent<MainMusicManager>();
 				newManager.currentMusic = new BackgroundMusicAudioSource(newManagerGameObjectAudioSource);
 				newManager.otherMusic = new BackgroundMusicAudioSource(newManagerGameObjectAudioSource2);
+				newManagerGameObject.SetActive(true);
 				_manager = newManager;
 			}
 

@@ -126,7 +126,7 @@ public class OptionsManager : MonoBehaviour_CustomBase {
 		
 		if (option != null)
 		{
-			option.isOn = newIsOnValue;
+			if (option.isOn != newIsOnValue) SwitchOption(optionName);
 		}
 		else
 		{
@@ -166,9 +166,9 @@ public class OptionsManager : MonoBehaviour_CustomBase {
 		else
 		{
 			Debug.LogWarning("Option "+optionName+" does not exist, creating it.");
-			Option newOption = new Option(optionName, false);
+			Option newOption = new Option(optionName, PlayerPrefs.GetInt(OPTION_PLAYERPREFS_PREFIX+optionName) == 1);
 			options.Add(newOption);
-			newOption.Switch();
+			SwitchOption(optionName);
 		}
 	}
 	

@@ -87,7 +87,8 @@ public class BricksManager_BricksPath : MonoBehaviour_CustomBase {
             {
                 if (tempList_bricks[i] != null)
                 {
-                    Destroy(tempList_bricks[i].gameObject);
+                    if(Application.isPlaying) { Destroy(tempList_bricks[i].gameObject); }
+                    else { DestroyImmediate(tempList_bricks[i].gameObject); }
                     tempList_bricks[i] = null;
                 }
             }
@@ -216,8 +217,8 @@ public class BricksManager_BricksPath : MonoBehaviour_CustomBase {
             configWithPrefabs = new List<GameObject>();
         }
         int ogConfiglength = configWithPrefabs.Count;
-        int pathLength = Mathf.RoundToInt(smoothPath.pathLength);
-        for(int ogConfigindex = ogConfiglength; ogConfigindex < pathLength; ogConfigindex++) {
+        int pathLength = Mathf.RoundToInt(smoothPath.pathLength / brickSize);
+        for(int ogConfigindex = ogConfiglength; ogConfiglength > 0 && ogConfigindex < pathLength; ogConfigindex++) {
             var indexInOgConfig = ogConfigindex % ogConfiglength;
             configWithPrefabs.Add(configWithPrefabs[indexInOgConfig]);
         }

@@ -49,7 +49,7 @@ public class RealTimeReloadableCurrency : MonoBehaviour_CustomBase {
 	
 	public int GetSecondsToNextCharge()
 	{
-		return reloadingTimeInSeconds - Mathf.CeilToInt((float)DateTime.Now.Subtract(startChargingDate).TotalSeconds) % reloadingTimeInSeconds;
+		return reloadingTimeInSeconds - Mathf.FloorToInt((float)DateTime.Now.Subtract(startChargingDate).TotalSeconds) % reloadingTimeInSeconds;
 	}
 	
 	public string GetTimeStringToNextCharge()

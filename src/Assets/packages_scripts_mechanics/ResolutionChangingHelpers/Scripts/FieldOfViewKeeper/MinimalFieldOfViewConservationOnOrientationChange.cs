@@ -27,7 +27,7 @@ public class MinimalFieldOfViewConservationOnOrientationChange : MonoBehaviour_C
 	
 	protected void UpdateFOV()
 	{
-		if(Screen.width != lastWidth && Screen.height != lastHeight)
+		if(Screen.width != lastWidth || Screen.height != lastHeight)
 		{
 			lastWidth = Screen.width;
 			lastHeight = Screen.height;

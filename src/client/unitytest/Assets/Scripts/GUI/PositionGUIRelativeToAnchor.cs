@@ -37,6 +37,7 @@ public class PositionGUIRelativeToAnchor : MonoBehaviour
 		}
 		
 		//offset in pixels needs to have taken the screen size and the zoom of the camera into consideration
+		Vector2 offset = this.offset;
 		if(distanceInPixels)
 		{
 			offset*= (cameraGUI.orthographicSize*2.0f)/Screen.height;
