@@ -187,6 +187,39 @@ public class Job04_SmoothPathTests : EngineTest
 
 		Assert.Equal(3f + PI / 2f, path.pathLength, 4);
 		Near(new Vector3(3f + H, 0f, 1f - H), path.GetLocalPositionsForValues(new[] { 3f + PI / 4f })[0]);
+
+		// a half circle keeps its radius halfway
+		var half = ScriptableObject.CreateInstance<SmoothPath_CircularPathSegment>();
+		half.Init(Vector3.zero, Vector3.right, -Vector3.right);
+		Assert.Equal(PI, half.pathLength, 4);
+		Assert.Equal(1f, half.GetLocalPositionForValue(PI / 2f).magnitude, 4);
+	}
+
+	[Fact]
+	public void Rigidbodies_OnPathsUnderAMovedParent_TakeThePoseTheirTransformsTake()
+	{
+		Transform wall = new GameObject("wall").transform;
+		wall.position = new Vector3(10f, 2f, 0f);
+		wall.rotation = Quaternion.Euler(0f, 90f, 0f);
+		SmoothPathCircular circle = Circle();
+		SmoothPathSegmented square = Square();
+		circle.circleCenter.parent = square.transform.parent = wall;
+		circle.circleCenter.localPosition = new Vector3(1f, 0f, 3f);
+		square.transform.localPosition = Vector3.zero;
+		square.transform.localRotation = Quaternion.identity;
+		foreach (SmoothPath path in new SmoothPath[] { circle, square })
+		{
+			Brick_Base[] t = { Brick(PI / 4f), Brick(PI / 2f + 1f) }, r = { Brick(PI / 4f, true), Brick(PI / 2f + 1f, true) };
+			for (int i = 0; i < 2; i++)
+				t[i].transform.parent = r[i].transform.parent = wall;
+			path.ApplyPathToTransformForValues(new List<Brick_Base>(t));
+			path.ApplyPathToRigidbodiesForValues(new List<Brick_Base>(r));
+			for (int i = 0; i < 2; i++)
+			{
+				Near(t[i].transform.position, r[i].transform.position);
+				Near(t[i].transform.rotation * Vector3.forward, r[i].transform.rotation * Vector3.forward);
+			}
+		}
 	}
 
 	[Fact]

@@ -83,12 +83,12 @@ public class Job14_TransformAnimationTests : EngineTest
 		AssertNoErrors();
 	}
 
-	static Bouncing Bouncer(float speed, float position, float bounciness)
+	static Bouncing Bouncer(float speed, float position, float bounciness, bool atStart = true)
 	{
 		GameObject go = Inactive("ball");
 		Bouncing b = go.AddComponent<Bouncing>();
 		b.initialSpeed = speed; b.initialPosition = position; b.bouncingAxis = Vector3.up;
-		b.bouncingPositionLimit = 0; b.acceleration = 10; b.bounciness = bounciness; b.startMoveAtStart = true;
+		b.bouncingPositionLimit = 0; b.acceleration = 10; b.bounciness = bounciness; b.startMoveAtStart = atStart;
 		go.SetActive(true);
 		return b;
 	}
@@ -107,6 +107,23 @@ public class Job14_TransformAnimationTests : EngineTest
 		Assert.False(b.enabled);
 		Assert.Equal(Vector3.zero, b.transform.localPosition);
 		Assert.Contains(EngineHost.Log, e => e.message == "Stop Boucing 1");
+
+		// a new move after the rest starts again
+		b.StartMove(5);
+		EngineHost.RunFrames(4, Dt);
+		Assert.Equal(1.25f, b.transform.localPosition.y, 4);
+	}
+
+	[Fact]
+	public void Bouncing_WithoutStartMoveAtStartWaitsForStartMove()
+	{
+		Bouncing b = Bouncer(5, 0, 0.5f, atStart: false);
+		b.transform.localPosition = new Vector3(0, 3, 0);
+		EngineHost.RunFrames(5, Dt);
+		Assert.Equal(3f, b.transform.localPosition.y);
+		b.StartMove(5, 0);
+		EngineHost.RunFrames(4, Dt);
+		Assert.Equal(1.25f, b.transform.localPosition.y, 4);
 	}
 
 	[Fact]
@@ -127,7 +144,7 @@ public class Job14_TransformAnimationTests : EngineTest
 		lerp.rotation_From = Quaternion.identity;
 		lerp.rotation_To = Quaternion.Euler(0, 90, 0);
 		var update = l.AddComponent<LerpTransformLerpUpdate>();
-		update.targetLerpPercentage = 100;
+		update.targetLerpPercentage = 1;
 		update.lerpTimeCoef = 2;
 		GameObject p = Inactive("perma");
 		var perma = p.AddComponent<PermaLerpTo>();

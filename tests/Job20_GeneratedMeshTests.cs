@@ -181,6 +181,13 @@ public class Job20_GeneratedMeshTests : EngineTest
 		wave.enabled = false;
 		EngineHost.RunFrames(10, 0.05f);
 		Assert.Equal(v, filter.sharedMesh.vertices);
+
+		// a new mesh taken while the wave runs
+		wave.enabled = true;
+		filter.sharedMesh = new Mesh { vertices = new[] { new Vector3(0, 3, 0) } };
+		wave.ResetCachedOriginalMesh();
+		EngineHost.RunFrame(0.05f);
+		Assert.Equal(3f + 2f * Mathf.Sin(2.05f), filter.sharedMesh.vertices[0].y, 4);
 		AssertNoErrors();
 	}
 }

@@ -90,7 +90,7 @@ public class AutodestructibleAnimatedObject : PoolableObject
 	{
 		if(customAnimationCurve.useCurve && customAnimationCurve.animationCurve.keys.Length >= 2)
 		{
-			return customAnimationCurve.animationCurve.keys[customAnimationCurve.animationCurve.keys.Length - 1].time - customAnimationCurve.animationCurve.keys[0].time;
+			return customAnimationCurve.animationCurve.keys[customAnimationCurve.animationCurve.keys.Length - 1].time;
 		}
 		return 0f;
 	}

@@ -36,6 +36,7 @@ public class CustomTimer : MonoBehaviour
 
 	private float beforeNowTime = 0;
 	private float nowTime = 0;
+	private int nowFrame = -1;
 	public float deltaTime 
 	{
 		get
@@ -44,8 +45,9 @@ public class CustomTimer : MonoBehaviour
 			{
 				StartRefreshDeltaTimeIfNeeded ();
 
-				if (nowTime < Time.realtimeSinceStartup) 
+				if (nowFrame != Time.frameCount) 
 				{
+					nowFrame = Time.frameCount;
 					beforeNowTime = nowTime;
 					nowTime = Time.realtimeSinceStartup;
 				}

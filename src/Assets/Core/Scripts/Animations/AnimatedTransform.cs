@@ -68,7 +68,6 @@ public class AnimatedTransform : PoolableObject
             AnimationCurve animationCurve = customAnimationCurve.animationCurve;
             return
                 animationCurve.keys[animationCurve.keys.Length - 1].time
-                - animationCurve.keys[0].time
                 ;
         }
         else

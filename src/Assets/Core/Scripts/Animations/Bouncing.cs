@@ -33,6 +33,8 @@ public class Bouncing : MonoBehaviour_CustomBase
     {
         if (startMoveAtStart)
             animationStartingTime = Time.time;
+        else
+            enabled = false;
     }
     #endregion
 
@@ -46,6 +48,7 @@ public class Bouncing : MonoBehaviour_CustomBase
         animationStartingTime = Time.time;
         initialSpeed = startSpeed;
         initialPosition = startPosition;
+        enabled = true;
     }
 
     protected void Update()

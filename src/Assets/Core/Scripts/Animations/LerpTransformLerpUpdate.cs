@@ -28,7 +28,7 @@ public class LerpTransformLerpUpdate : MonoBehaviour_CustomBase
 	{
 		if (lerpTransform != null)
 		{
-            lerpTransform.lerpValue = Mathf.Lerp(lerpTransform.lerpValue, Mathf.Clamp01(targetLerpPercentage * 0.01f), Time.deltaTime * lerpTimeCoef);
+            lerpTransform.lerpValue = Mathf.Lerp(lerpTransform.lerpValue, Mathf.Clamp01(targetLerpPercentage), Time.deltaTime * lerpTimeCoef);
 		}
 	}
     #endregion

@@ -135,9 +135,9 @@ public class SmoothPathCircular : SmoothPath
 
 		// other constants
 		float				valueMultiplier = 1f / radius ;
-		Vector3				xMultiplier = circleCenter.localRotation * Vector3.right ;
-		Vector3				yMultiplier = circleCenter.localRotation * Vector3.forward ;
-		Vector3				centerBase = circleCenter.localPosition ;
+		Vector3				xMultiplier = circleCenter.rotation * Vector3.right ;
+		Vector3				yMultiplier = circleCenter.rotation * Vector3.forward ;
+		Vector3				centerBase = circleCenter.position ;
 	
 		// setup transforms
 		int					elementsCount = elements.Count ;

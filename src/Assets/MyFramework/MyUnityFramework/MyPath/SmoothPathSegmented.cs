@@ -422,7 +422,9 @@ public class SmoothPathSegmented : SmoothPath
 					}
 
 					float		nextCornerPathLength = 0.0f ;
-					if( nextNode.isLinkedToNext )
+					if( nextNode.isLinkedToNext
+						&& !Mathf.Approximately( nextAngle, 0f )
+						&& !Mathf.Approximately( nextAngle, Mathf.PI ) )
 					{
 						// next corner length is actually the same as the current corner length but using the new reference angle
 						nextCornerPathLength = Mathf.Min( 	cornerRadius / Mathf.Tan( nextAngle / 2f ),

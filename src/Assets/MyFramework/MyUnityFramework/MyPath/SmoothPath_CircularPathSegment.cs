@@ -43,7 +43,9 @@ public class SmoothPath_CircularPathSegment : SmoothPath_PathSegment
 		firstVectorOfLocalCoordinatesSystem = startDiff.normalized ;
 		
 		// considering the quad i-j-k is a direct one, k = -j before corecting orientation kept in a multiplier
-		secondVectorOfLocalCoordinatesSystem = Vector3.Cross( Vector3.Cross( startDiff, endDiff ).normalized, firstVectorOfLocalCoordinatesSystem ).normalized ;
+		// (a half circle has no normal of its own : it is then taken in the horizontal plane)
+		Vector3						arcNormal = Vector3.Cross( startDiff, endDiff ).normalized ;
+		secondVectorOfLocalCoordinatesSystem = Vector3.Cross( arcNormal != Vector3.zero ? arcNormal : Vector3.up, firstVectorOfLocalCoordinatesSystem ).normalized ;
 
 		// check if we have to reverse the direction of the velocity
 		orientationMultiplier = Vector3.Dot( Vector3.up, Vector3.Cross( firstVectorOfLocalCoordinatesSystem, secondVectorOfLocalCoordinatesSystem ) ) < 0f ? 1f : -1f ;
@@ -70,20 +72,21 @@ public class SmoothPath_CircularPathSegment : SmoothPath_PathSegment
 	public override void ApplyToRigidbody( Rigidbody rigidbodyToModify, float floatValue )
 	{
 		float				value = floatValue / radius ;
+		Transform			parent = rigidbodyToModify.transform.parent ;
 
 		// set position
 		Vector3					newPosition =
 								arcCenterLocalPosition
 								+ radius * ( firstVectorOfLocalCoordinatesSystem * Mathf.Cos( value )
 												+ secondVectorOfLocalCoordinatesSystem * Mathf.Sin( value ) ) ;
-		rigidbodyToModify.MovePosition( newPosition ) ;
+		rigidbodyToModify.MovePosition( parent != null ? parent.TransformPoint( newPosition ) : newPosition ) ;
 
 	
 		// set rotation
 		Quaternion				newRotation = Quaternion.identity ;
 		newRotation.SetLookRotation(	orientationMultiplier * ( arcCenterLocalPosition - newPosition ),
 										Vector3.up ) ;
-		rigidbodyToModify.MoveRotation( newRotation ) ;
+		rigidbodyToModify.MoveRotation( parent != null ? parent.rotation * newRotation : newRotation ) ;
 	}
 
 

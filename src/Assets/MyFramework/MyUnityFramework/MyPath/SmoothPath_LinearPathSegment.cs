@@ -31,13 +31,16 @@ public class SmoothPath_LinearPathSegment : SmoothPath_PathSegment
 
 	public override void ApplyToRigidbody( Rigidbody rigidbodyToModify, float floatValue )
 	{
+		Transform			parent = rigidbodyToModify.transform.parent ;
+
 		// set position
-		rigidbodyToModify.MovePosition( originLocalPosition
-											+ localDirection * Mathf.Clamp( floatValue, 0f, pathLength ) ) ;
+		Vector3					newPosition = originLocalPosition
+											+ localDirection * Mathf.Clamp( floatValue, 0f, pathLength ) ;
+		rigidbodyToModify.MovePosition( parent != null ? parent.TransformPoint( newPosition ) : newPosition ) ;
 		// set rotation
 		Quaternion				newRotation = Quaternion.identity ;
 		newRotation.SetLookRotation( Vector3.Cross( localDirection, Vector3.up ), Vector3.up ) ;
-		rigidbodyToModify.MoveRotation( newRotation ) ;
+		rigidbodyToModify.MoveRotation( parent != null ? parent.rotation * newRotation : newRotation ) ;
 	}
 
 

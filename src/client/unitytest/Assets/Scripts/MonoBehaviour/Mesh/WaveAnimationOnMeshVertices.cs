@@ -36,6 +36,11 @@ public class WaveAnimationOnMeshVertices : MonoBehaviour_CustomBase
 	
 	protected void WaveAnimationUpdate()
 	{		
+		if(originalMesh == null)
+		{
+			originalMesh = filter.sharedMesh;
+		}
+		
 		Vector3[] vertices = originalMesh.vertices;
 		
 		for(int i=0 ; i<vertices.Length ; i++)
