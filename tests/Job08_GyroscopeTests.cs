@@ -42,8 +42,9 @@ public class Job08_GyroscopeTests : EngineTest
 		Assert.Matches(@"^EulerAngles : \(-?0\.0, 0\.0, 90\.0\)$", Label("EulerAngles"));
 		Assert.Equal("Supported : True", Label("Supported"));
 		string[] parts = Label("Yaw").Split(';');
+		Assert.Equal(-Mathf.PI / 2f, float.Parse(parts[0].Split(':')[1], CultureInfo.CurrentCulture), 3);
 		Assert.Equal(0f, float.Parse(parts[1].Split(':')[1], CultureInfo.CurrentCulture), 3);
-		Assert.Equal(Mathf.PI / 2f, float.Parse(parts[2].Split(':')[1], CultureInfo.CurrentCulture), 3);
+		Assert.Equal(0f, float.Parse(parts[2].Split(':')[1], CultureInfo.CurrentCulture), 3);
 		AssertNoErrors();
 	}
 

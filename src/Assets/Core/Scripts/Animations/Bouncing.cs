@@ -29,12 +29,16 @@ public class Bouncing : MonoBehaviour_CustomBase
 
     #region MonoBehaviour Callbacks
 
+    public void Awake()
+    {
+        if (!startMoveAtStart)
+            enabled = false;
+    }
+
     public void Start()
     {
         if (startMoveAtStart)
             animationStartingTime = Time.time;
-        else
-            enabled = false;
     }
     #endregion
 

@@ -15,7 +15,8 @@ public class RotationFromGyroscope : MonoBehaviour_CustomBase
         GUILayout.Label("EulerAngles : " + GyroscopeCustomInput.manager.gyroAttitude.eulerAngles.ToString());
 
         float[] rotation = new float[3];
-        Quaternion q = GyroscopeCustomInput.manager.gyroAttitude;
+        Quaternion attitude = GyroscopeCustomInput.manager.gyroAttitude;
+        float[] q = { attitude.w, attitude.x, attitude.y, attitude.z };
         // calcul yaw sans prendre en compte la rotation de heading (around z-axis)
         float db1 = 2 * (q[1] * q[3] - q[0] * q[2]);
         float da1 = 2 * (q[0] * q[1] + q[2] * q[3]);
