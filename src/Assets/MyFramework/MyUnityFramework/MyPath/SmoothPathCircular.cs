@@ -135,28 +135,30 @@ public class SmoothPathCircular : SmoothPath
 
 		// other constants
 		float				valueMultiplier = 1f / radius ;
-		Vector3				xMultiplier = circleCenter.rotation * Vector3.right ;
-		Vector3				yMultiplier = circleCenter.rotation * Vector3.forward ;
-		Vector3				centerBase = circleCenter.position ;
+		Vector3				xMultiplier = circleCenter.localRotation * Vector3.right ;
+		Vector3				yMultiplier = circleCenter.localRotation * Vector3.forward ;
+		Vector3				centerBase = circleCenter.localPosition ;
 	
 		// setup transforms
 		int					elementsCount = elements.Count ;
 		for( int i = 0 ; i < elementsCount ; i++ )
 		{
 			Rigidbody			rigidbody = elements[i].GetRigidbody( ) ;
+			Transform			parent = rigidbody.transform.parent ;
 
 			float				value = ( elements[i].GetPathPosition( ) + offset ) * valueMultiplier ;
 
-			rigidbody.MovePosition(
+			Vector3				newPosition =
 				centerBase
 					+ radius * ( xMultiplier * Mathf.Cos( value )
-									+ yMultiplier * Mathf.Sin( value ) ) ) ;
+									+ yMultiplier * Mathf.Sin( value ) ) ;
+			rigidbody.MovePosition( parent != null ? parent.TransformPoint( newPosition ) : newPosition ) ;
 		
 			Quaternion				newRotation = Quaternion.identity ;
 			newRotation.SetLookRotation(	-radius * orientationMultiplier * ( xMultiplier * Mathf.Cos( value )
 																					+ yMultiplier * Mathf.Sin( value ) ),
 											Vector3.up ) ;
-			rigidbody.MoveRotation( newRotation ) ;
+			rigidbody.MoveRotation( parent != null ? parent.rotation * newRotation : newRotation ) ;
 		}
 	}
 
