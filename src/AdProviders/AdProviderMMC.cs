@@ -441,9 +441,9 @@ public class AdProviderMMC : IAdProvider
 	public static void StorePixSavingDate( string origFilename )
 	{
 		System.DateTime today = System.DateTime.Now.ToUniversalTime();
-		string key = string.Format( "{0:D04}{1:D02}{2:D02}", today.Year, today.Month, today.Day );
+		string date = string.Format( "{0:D04}{1:D02}{2:D02}", today.Year, today.Month, today.Day );
 
-		PlayerPrefs.SetString( fileNameWithoutExtensionFromOriginalFullPath( origFilename ), key );
+		PlayerPrefs.SetString( fileNameWithoutExtensionFromOriginalFullPath( origFilename ), date );
 	}
 
 	protected static void ErasePictureFileIfOldEnough( int nDays )

@@ -247,27 +247,27 @@ public class AdManager : MonoBehaviour_CustomBase
 	
 	public string GetAdNetworksServerRequest()
 	{
-		return "http://www.ads-server.example/ads/?Action=" + REQUEST_ACTION_AD_PROVIDERS + "&" + GetCommonServerRequestParameters();
+		return baseURL + "?Action=" + REQUEST_ACTION_AD_PROVIDERS + "&" + GetCommonServerRequestParameters();
 	}
 	
 	public string GetBannerAdSpecificServerRequest()
 	{
-		return "http://www.ads-server.example/ads/?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetBannerAdSpecificServerRequestParameters();
+		return baseURL + "?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetBannerAdSpecificServerRequestParameters();
 	}
 	
 	public string GetInGameAdSpecificServerRequest(int adWidth, int adHeight)
 	{
-		return "http://www.ads-server.example/ads/?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetInGameAdSpecificServerRequestParameters(adWidth, adHeight);
+		return baseURL + "?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetInGameAdSpecificServerRequestParameters(adWidth, adHeight);
 	}
 
 	public string GetIntersticialAdSpecificServerRequest()
 	{
-		return "http://www.ads-server.example/ads/?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetIntersticialAdSpecificServerRequestParameters();
+		return baseURL + "?Action=" + REQUEST_ACTION_AD + "&" + GetCommonServerRequestParameters() + "&" + GetIntersticialAdSpecificServerRequestParameters();
 	}
 
 	public string GetAdClickTrackServerRequest()
 	{
-		return "http://www.ads-server.example/ads/?Action=" + REQUEST_ACTION_CLICK_TRACK + "&" + GetCommonServerRequestParameters() + "&" + GetBannerAdSpecificServerRequestParameters() + "&AdNetwork=" + currentProviderType.ToString();
+		return baseURL + "?Action=" + REQUEST_ACTION_CLICK_TRACK + "&" + GetCommonServerRequestParameters() + "&" + GetBannerAdSpecificServerRequestParameters() + "&AdNetwork=" + currentProviderType.ToString();
 	}
 
 	protected void Start()
