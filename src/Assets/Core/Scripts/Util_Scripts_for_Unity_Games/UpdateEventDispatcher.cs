@@ -84,15 +84,15 @@ public class UpdateEventDispatcher : MonoBehaviour_CustomBase
 			LateUpdateEvent ();
 	}
 	
-	public static void AddLateUpdateDelegate ( LateUpdateMethod fixedUpdateMethod )
+	public static void AddLateUpdateDelegate ( LateUpdateMethod lateUpdateMethod )
 	{
-		LateUpdateEvent += fixedUpdateMethod;
+		LateUpdateEvent += lateUpdateMethod;
 		SpawnGameObjectIfNeeded ();
 	}
 	
-	public static void RemoveLateUpdateDelegate ( LateUpdateMethod fixedUpdateMethod )
+	public static void RemoveLateUpdateDelegate ( LateUpdateMethod lateUpdateMethod )
 	{
-		LateUpdateEvent -= fixedUpdateMethod;
+		LateUpdateEvent -= lateUpdateMethod;
 	}
 	
 	#endregion

@@ -191,27 +191,27 @@ public class GameObjectPoolManager : MonoBehaviour_CustomBase
 		GUILayout.Label("Stored", GUILayout.Width(100));
 		GUILayout.EndHorizontal();
 				
-		int totalA = 0;
-		int TotalB = 0;
+		int totalInScene = 0;
+		int totalStored = 0;
 		foreach(GameObjectPool gop in dictionnaryOfGameObjectsReferenced.Values)
 		{
-			int a = manager.GetNumberOfInstancesInSceneOf(gop.name);
-			int b = manager.GetNumberOfInstancesStoredOf(gop.name);
+			int inSceneCount = manager.GetNumberOfInstancesInSceneOf(gop.name);
+			int storedCount = manager.GetNumberOfInstancesStoredOf(gop.name);
 			
-			totalA	+=	a;
-			TotalB	+=	b;
+			totalInScene	+=	inSceneCount;
+			totalStored	+=	storedCount;
 			
 			GUILayout.BeginHorizontal();
 			GUILayout.Label(gop.name, GUILayout.Width(200));
-			GUILayout.Label(a.ToString(), GUILayout.Width(100));
-			GUILayout.Label(b.ToString(), GUILayout.Width(100));
+			GUILayout.Label(inSceneCount.ToString(), GUILayout.Width(100));
+			GUILayout.Label(storedCount.ToString(), GUILayout.Width(100));
 			GUILayout.EndHorizontal();
 		}
 		
 		GUILayout.BeginHorizontal();
-		GUILayout.Label("TOTAL : " + (totalA + TotalB), GUILayout.Width(200));
-		GUILayout.Label(totalA.ToString(), GUILayout.Width(100));
-		GUILayout.Label(TotalB.ToString(), GUILayout.Width(100));
+		GUILayout.Label("TOTAL : " + (totalInScene + totalStored), GUILayout.Width(200));
+		GUILayout.Label(totalInScene.ToString(), GUILayout.Width(100));
+		GUILayout.Label(totalStored.ToString(), GUILayout.Width(100));
 		GUILayout.EndHorizontal();
 		
 		GUILayout.EndVertical();

@@ -42,55 +42,49 @@ public class MinimalFieldOfViewConservationOnOrientationChange : MonoBehaviour_C
 			// Paysage :
 			if(Screen.height < Screen.width)
 			{
-				float newFov = cameraToChange.fieldOfView;
-				
 				float targetGlobalFov = 1f;
 				
-				bool isFovziedModified = false;
+				bool isFovModified = false;
 				
 				if(useForShortestDimension) 
 				{
 					targetGlobalFov = Mathf.Max(targetGlobalFov, minFovOnShortestDimension);
-					isFovziedModified = true;
+					isFovModified = true;
 				}
 				
 				if(useForLargestDimension) 
 				{
 					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan(Mathf.Tan(minFovOnLargestDimension * Mathf.Deg2Rad * 0.5f) / cameraToChange.aspect));
-					isFovziedModified = true;
+					isFovModified = true;
 				}
 				
-				if(isFovziedModified)
+				if(isFovModified)
 				{
-					newFov = targetGlobalFov;
-					cameraToChange.fieldOfView = newFov;
+					cameraToChange.fieldOfView = targetGlobalFov;
 				}
 			}
 			// Portrait :
 			else
 			{
-				float newFov = cameraToChange.fieldOfView;
-				
 				float targetGlobalFov = 1f;
 				
-				bool isFovziedModified = false;
+				bool isFovModified = false;
 				
 				if(useForShortestDimension) 
 				{
 					targetGlobalFov = Mathf.Max(targetGlobalFov, 2f * Mathf.Rad2Deg * Mathf.Atan((cameraToChange.aspect > 0f ? 1f / cameraToChange.aspect : 1f) * Mathf.Tan(minFovOnShortestDimension * Mathf.Deg2Rad * 0.5f)));
-					isFovziedModified = true;
+					isFovModified = true;
 				}
 				
 				if(useForLargestDimension) 
 				{
 					targetGlobalFov = Mathf.Max(targetGlobalFov, minFovOnLargestDimension);
-					isFovziedModified = true;
+					isFovModified = true;
 				}
 				
-				if(isFovziedModified)
+				if(isFovModified)
 				{
-					newFov = targetGlobalFov;
-					cameraToChange.fieldOfView = newFov;
+					cameraToChange.fieldOfView = targetGlobalFov;
 				}
 			}
 		}
