@@ -101,7 +101,7 @@ public class DynamicDiskWithBorderMesh : MonoBehaviour_CustomBase
 			Vector2[] diskUVs = new Vector2[1 + numberOfSections];
 			Vector2[] borderUVs = new Vector2[numberOfSections * 2];
 
-			float angleBetweenPoints = Mathf.PI * 2 / ((float)(numberOfSections));
+			float angleBetweenPoints = Mathf.PI * 2 / numberOfSections;
 
 			diskPoints [0] = Vector3.zero;
 			diskUVs [0] = diskUvCenter;

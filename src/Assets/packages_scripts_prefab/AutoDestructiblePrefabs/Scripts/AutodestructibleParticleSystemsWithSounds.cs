@@ -22,7 +22,7 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 		{
 			for(int i = 0; i < audioClipRandomPlayers.Count; i++)
 			{
-				AudioClipRandomPlayer player = (AudioClipRandomPlayer)audioClipRandomPlayers[i];
+				AudioClipRandomPlayer player = audioClipRandomPlayers[i];
 				player.Play();
 			}
 		}
@@ -34,14 +34,14 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 		StopCoroutine("PlayParticleSystemAndWaitForItsDeath");
 		for(int i = 0; i < particleSystems.Count; i++)
 		{
-			ParticleSystem ps = (ParticleSystem)particleSystems[i];
+			ParticleSystem ps = particleSystems[i];
 			
 			ps.Stop(withChildren);
 			ps.Clear(withChildren);
 		}
 		for(int i = 0; i < audioClipRandomPlayers.Count; i++)
 		{
-			AudioClipRandomPlayer player = (AudioClipRandomPlayer)audioClipRandomPlayers[i];
+			AudioClipRandomPlayer player = audioClipRandomPlayers[i];
 			player.Stop();
 		}
 		base.Desactivate();
@@ -51,7 +51,7 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 	{
 		for(int particleSystemIndex = 0; particleSystemIndex < particleSystems.Count; particleSystemIndex++)
 		{
-			ParticleSystem ps = (ParticleSystem)particleSystems[particleSystemIndex];   
+			ParticleSystem ps = particleSystems[particleSystemIndex];   
 			
 			ps.Stop(withChildren);
 			ps.Clear(withChildren);
@@ -65,7 +65,7 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 		
 		for(int particleSystemIndex = 0; particleSystemIndex < particleSystems.Count; particleSystemIndex++)
 		{
-			ParticleSystem ps = (ParticleSystem)particleSystems[particleSystemIndex];   
+			ParticleSystem ps = particleSystems[particleSystemIndex];   
 			
 			if(simulateParticlesBeforePlay)
 			{
@@ -81,7 +81,7 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 
 		for(int particleSystemIndex = 0; particleSystemIndex < particleSystems.Count; particleSystemIndex++)
 		{
-			ParticleSystem ps = (ParticleSystem)particleSystems[particleSystemIndex];        	
+			ParticleSystem ps = particleSystems[particleSystemIndex];        	
 			while(ps.IsAlive(withChildren))
 			{
 				yield return null;
@@ -90,7 +90,7 @@ public class AutodestructibleParticleSystemsWithSounds : PoolableObject {
 		
 		for(int audioClipRandomPlayerIndex = 0; audioClipRandomPlayerIndex < audioClipRandomPlayers.Count; audioClipRandomPlayerIndex++)
 		{
-			AudioClipRandomPlayer acrp = (AudioClipRandomPlayer)audioClipRandomPlayers[audioClipRandomPlayerIndex];
+			AudioClipRandomPlayer acrp = audioClipRandomPlayers[audioClipRandomPlayerIndex];
 			while(acrp.isPlaying)
 			{
 				yield return null;

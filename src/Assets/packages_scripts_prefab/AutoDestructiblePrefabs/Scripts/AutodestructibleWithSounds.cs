@@ -18,7 +18,7 @@ public class AutodestructibleWithSounds : PoolableObject {
 		{
 			for(int i = 0; i < audioClipRandomPlayers.Count; i++)
 			{
-				AudioClipRandomPlayer player = (AudioClipRandomPlayer)audioClipRandomPlayers[i];
+				AudioClipRandomPlayer player = audioClipRandomPlayers[i];
 				player.Play();
 			}
 		}
@@ -30,7 +30,7 @@ public class AutodestructibleWithSounds : PoolableObject {
 		StopCoroutine("PlaySoundsAndWaitForItsDeath");
 		for(int i = 0; i < audioClipRandomPlayers.Count; i++)
 		{
-			AudioClipRandomPlayer player = (AudioClipRandomPlayer)audioClipRandomPlayers[i];
+			AudioClipRandomPlayer player = audioClipRandomPlayers[i];
 			player.Stop();
 		}
 		base.Desactivate();
@@ -40,7 +40,7 @@ public class AutodestructibleWithSounds : PoolableObject {
 	{
 		for(int audioClipRandomPlayerIndex = 0; audioClipRandomPlayerIndex < audioClipRandomPlayers.Count; audioClipRandomPlayerIndex++)
 		{
-			AudioClipRandomPlayer acrp = (AudioClipRandomPlayer)audioClipRandomPlayers[audioClipRandomPlayerIndex];
+			AudioClipRandomPlayer acrp = audioClipRandomPlayers[audioClipRandomPlayerIndex];
 			while(acrp.isPlaying)
 			{
 				yield return null;
