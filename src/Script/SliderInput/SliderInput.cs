@@ -43,7 +43,6 @@ public class SliderInput : MonoBehaviour {
 
 	public void UpdateDeltaInputs()
 	{
-		bool wasLast = true;
 		if (Time.frameCount != lastFrameUsed || Time.time != lastTimeUsed) {
 			lastTimeUsed = Time.time;
 			lastFrameUsed = Time.frameCount;
@@ -95,7 +94,7 @@ public class SliderInput : MonoBehaviour {
 
 			lastCursorPosition = cursorPosition;
 
-			isFirstFrameOfInput = !savedHasInput && hasInput == wasLast;
+			isFirstFrameOfInput = !savedHasInput && hasInput;
 			isLastFrameOfInput 	= savedHasInput && !hasInput;
 			
 			if(isFirstFrameOfInput)
@@ -111,9 +110,7 @@ public class SliderInput : MonoBehaviour {
 	}
 
 	public virtual float GetDeltaSliderValueForInputs(Vector2 position, Vector2 deltaPosition) {
-		float deltaInput = 0f;
-		
-		return deltaInput;
+		return 0f;
 	}
 
 	public virtual bool IsInInputZone(Vector2 position) {

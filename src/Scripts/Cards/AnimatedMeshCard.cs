@@ -77,10 +77,10 @@ public class AnimatedMeshCard : MonoBehaviour_CustomBase
 			
 			tweenPosition.enabled = false;
 		
-			tweenPosition.@from = from;
+			tweenPosition.from = from;
 			tweenPosition.to = to;
 	
-			_transform.localPosition = tweenPosition.@from;
+			_transform.localPosition = tweenPosition.from;
 			
 			tweenPosition.delay = delay;
 			tweenPosition.duration = duration;
@@ -101,10 +101,10 @@ public class AnimatedMeshCard : MonoBehaviour_CustomBase
 		if (tweenRotation != null) {
 			tweenRotation.enabled = false;
 	
-			tweenRotation.@from = fromEulerAngles;
+			tweenRotation.from = fromEulerAngles;
 			tweenRotation.to = toEulerAngles;
 
-			_transform.localEulerAngles = tweenRotation.@from;
+			_transform.localEulerAngles = tweenRotation.from;
 	
 			tweenRotation.duration = duration;
 			tweenRotation.delay = delay;

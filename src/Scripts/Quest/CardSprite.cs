@@ -64,7 +64,6 @@ public class CardSprite : AnimatedGuiCard {
 			cardSprites = new Dictionary<CardLogic, Sprite>(4*13);
 			
 			int i = 0;
-			i = 0;
 			foreach(CardLogic.CardValue cardValue in System.Enum.GetValues(typeof(CardLogic.CardValue))) {
 				if(i < instance.sprites_CARREAU.Count) {
 					if(cardValue != CardLogic.CardValue.JOKER) {

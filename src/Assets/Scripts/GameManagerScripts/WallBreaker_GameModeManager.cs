@@ -373,7 +373,7 @@ public class WallBreaker_GameModeManager : MonoBehaviour_CustomBase, IBallAndBri
 						for (int iBrick = 0; iBrick < currentBrickPath.bricksCount; iBrick++) {
 							Brick_Base currentBrick = currentBrickPath.GetBrickWithoutIndexCheck(iBrick);
 							if (currentBrick != null && currentBrick.CanCollideWithBall()) {
-								float distanceBetweenBallAndBrickWhereCollisionIsDetected = 0.56f + currentBall.collisionRadius;
+								float distanceBetweenBallAndBrickWhereCollisionIsDetected = Brick_Base.collisionRadiusApproximation + currentBall.collisionRadius;
 								Vector3 currentBrickPosition = currentBrick._transform.position;
 								if (Mathf.Abs(currentBallPosition.x - currentBrickPosition.x) <= distanceBetweenBallAndBrickWhereCollisionIsDetected
 									&& Mathf.Abs(currentBallPosition.z - currentBrickPosition.z) <= distanceBetweenBallAndBrickWhereCollisionIsDetected) {

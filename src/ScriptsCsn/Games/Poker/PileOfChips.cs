@@ -65,11 +65,11 @@ public class PileOfChips : MonoBehaviour_CustomBase {
 					
 					float valueRateBetweenChipTypes = (chipConfigurations[i].value / chipConfigurations[i-1].value) - 1;//on calcul le taux entre la valeur des jetons du type courant par rapport au jetons les plus faible
 					
-					int maximumChipsOfPreviousType = Mathf.FloorToInt(rest / chipConfigurations[i].value);//on calcul le nombre de jetons maximal necessaire pour le type courant
-					int minimumChipsOfPreviousType = Mathf.CeilToInt(numberOfMinValueChipsRequired / valueRateBetweenChipTypes);//on calcul nombre minimal de jetons necesssaire pour le type courant
-					numberOfChipsOfEachType[i] = Mathf.Max(maximumChipsOfPreviousType - minimumChipsOfPreviousType, 0);
+					int maximumChipsOfCurrentType = Mathf.FloorToInt(rest / chipConfigurations[i].value);//on calcul le nombre de jetons maximal necessaire pour le type courant
+					int minimumChipsOfCurrentType = Mathf.CeilToInt(numberOfMinValueChipsRequired / valueRateBetweenChipTypes);//on calcul nombre minimal de jetons necesssaire pour le type courant
+					numberOfChipsOfEachType[i] = Mathf.Max(maximumChipsOfCurrentType - minimumChipsOfCurrentType, 0);
 
-					minValue += Mathf.Min(minimumChipsOfPreviousType,maximumChipsOfPreviousType) * valueRateBetweenChipTypes;
+					minValue += Mathf.Min(minimumChipsOfCurrentType,maximumChipsOfCurrentType) * valueRateBetweenChipTypes;
 
 				} else {
 					numberOfChipsOfEachType[i] = Mathf.FloorToInt(rest / chipConfigurations[i].value);

@@ -16,8 +16,8 @@ public class AnimationEventsHelper : MonoBehaviour_CustomBase
 		//_____________________________________________________
 		public AnimationEventData(AnimationEvent animationEvent, AnimationClip animationClip)
 		{
-			time = (float)animationEvent.time;
-			frame = Mathf.RoundToInt((float)animationEvent.time * animationClip.frameRate);
+			time = animationEvent.time;
+			frame = Mathf.RoundToInt(animationEvent.time * animationClip.frameRate);
 			functionName = animationEvent.functionName;
 			messageOptions = animationEvent.messageOptions;
 		}

@@ -36,7 +36,7 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 	public BackgroundMusicAudioSource otherMusic;
     private const float volumeMultiplierMax = 1;
     [Range(0,1)] public float volumeMultiplierMin = 0.7f;
-    private float volumeMultiplier = 1; // 0 : music is silent, 1 : default sound
+    private float volumeMultiplier = volumeMultiplierMax; // 0 : music is silent, 1 : default sound
     
     /// <summary>
     /// Defines how long the transition between two musics can last
@@ -206,7 +206,7 @@ public class MainMusicManager : MonoBehaviour_CustomBase {
 
 		while (Time.time<endTransitionTime)
 		{
-			float easeCompletion = Mathf.Clamp01((float)(Time.time-startTransitionTime)/transitionDuration);
+			float easeCompletion = Mathf.Clamp01((Time.time-startTransitionTime)/transitionDuration);
 			currentMusic.audioSource.volume = Easing.Circular.easeOut(easeCompletion)*currentMusic.targetVolume*volumeMultiplier;
 			otherMusic.audioSource.volume = (1f-Easing.Circular.easeOut(easeCompletion))*otherMusicStartVolume*volumeMultiplier;
 

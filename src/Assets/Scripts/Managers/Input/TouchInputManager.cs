@@ -71,8 +71,6 @@ public class TouchInputManager : MonoBehaviour_CustomBase
 
 	protected void UpdateSingleInput()
 	{
-		bool newIsFirstFrameOfInput = true;
-
 		bool lastHasInput = hasInput;
 		hasInput = false;
 
@@ -110,7 +108,7 @@ public class TouchInputManager : MonoBehaviour_CustomBase
 		lastCursorPosition = cursorPosition;
 
 
-		isFirstFrameOfInput = !lastHasInput && hasInput==newIsFirstFrameOfInput;
+		isFirstFrameOfInput = !lastHasInput && hasInput;
 		isLastFrameOfInput = lastHasInput && !hasInput;
 
 
@@ -138,8 +136,6 @@ public class TouchInputManager : MonoBehaviour_CustomBase
 	{
 		
 		
-		
-		bool newIsFirstFrameOfDoubleInput = true;
 		
 		bool lastHasDoubleInput = hasDoubleInput;
 		hasDoubleInput = false;
@@ -188,7 +184,7 @@ public class TouchInputManager : MonoBehaviour_CustomBase
 		}
 		
 		
-		isFirstFrameOfDoubleInput = !lastHasDoubleInput && hasDoubleInput==newIsFirstFrameOfDoubleInput;
+		isFirstFrameOfDoubleInput = !lastHasDoubleInput && hasDoubleInput;
 		isLastFrameOfDoubleInput = lastHasDoubleInput && !hasDoubleInput;
 		
 		

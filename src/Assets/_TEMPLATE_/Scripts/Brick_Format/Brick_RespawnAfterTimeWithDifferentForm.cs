@@ -11,7 +11,7 @@ public class Brick_RespawnAfterTimeWithDifferentForm : Brick_Base {
     public override void Init(BricksManager_BricksPath owner, int internalIndexInBricksArray, float brickPositionOnPath) {
         base.Init(owner, internalIndexInBricksArray, brickPositionOnPath);
 
-        currentBrickFormIndex = (GetInitialBrickFormIndex() + brickForms.Length) % brickForms.Length;; // to place the index in bounds
+        currentBrickFormIndex = (GetInitialBrickFormIndex() + brickForms.Length) % brickForms.Length; // to place the index in bounds
 
         brickState = BrickState.NORMAL; // forcing the activation of the right Brick_Form
     }

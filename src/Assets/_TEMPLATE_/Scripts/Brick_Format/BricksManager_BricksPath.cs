@@ -117,7 +117,7 @@ public class BricksManager_BricksPath : MonoBehaviour_CustomBase {
 
             int supportsIndex = 0;
 
-            float distanceBetson2ElementsOnPath = smoothPath.pathLength / (numberOfBrickSpace > 0 ? numberOfBrickSpace : 1);
+            float distanceBetween2ElementsOnPath = smoothPath.pathLength / (numberOfBrickSpace > 0 ? numberOfBrickSpace : 1);
 
             for (int i = 0; i < numberOfBrickSpace && i < configWithPrefabs.Count; ++i)
             {
@@ -165,7 +165,7 @@ public class BricksManager_BricksPath : MonoBehaviour_CustomBase {
                         }
                     }
 
-                    newBrick.Init(this, i, i * distanceBetson2ElementsOnPath);
+                    newBrick.Init(this, i, i * distanceBetween2ElementsOnPath);
                     bricks.Add(newBrick);
                 }
                 else {
